@@ -23,6 +23,8 @@ namespace ViewPointV
             // approached.
             if (!player.IsInVehicle() && CameraManager.activeOnFootCameras[CameraManager.currentOnFootCamera] == "onFootFP" && vehicle != null)
             {
+                // The entering camera is set once, when the entry starts.
+                if (!isEnteringVehicle) { EnteringVehicleCamera.Set(vehicle); }
                 isEnteringVehicle = true;
                 // Pins the camera to the neck bone with the first-person pose, so the view stays
                 // with the character during the entry.
@@ -30,6 +32,11 @@ namespace ViewPointV
                     FirstPersonCamera.rotX, FirstPersonCamera.rotY, FirstPersonCamera.rotZ,
                     FirstPersonCamera.offX, FirstPersonCamera.offY, FirstPersonCamera.offZ,
                    true);
+            }
+            else if (player.IsInVehicle() && isEnteringVehicle)
+            {
+                EnteringVehicleCamera.Reset();
+                isEnteringVehicle = false;
             }
         }
     }

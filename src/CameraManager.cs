@@ -79,6 +79,7 @@ namespace ViewPointV
         private static bool link = false;
 
         public Stopwatch stopwatch = new Stopwatch();
+        private Keys menuKey, lookLeftKey, lookRightKey;
         /// <summary>
         /// Settings files must be loaded before LoadMainSettings reads ViewPointSettings, and the
         /// stopwatch must be running before the first tick reads it.
@@ -89,6 +90,12 @@ namespace ViewPointV
             LoadMainSettings();
             stopwatch.Start();
             Tick += onTick;
+            // Key bindings come from Controls.ini [CONTROLS].
+            menuKey = ControlsSettings.GetValue("CONTROLS", "menuKey", Keys.F10);
+            lookLeftKey = ControlsSettings.GetValue("CONTROLS", "lookLeftKey", Keys.NumPad4);
+            lookRightKey = ControlsSettings.GetValue("CONTROLS", "lookRightKey", Keys.NumPad6);
+            KeyDown += onKeyDown;
+            KeyUp += onKeyUp;
         }
 
         public static void LoadMainSettings()
@@ -161,6 +168,7 @@ namespace ViewPointV
             if (FPOnFootCamera) { activeOnFootCameras.Add("onFootFP"); }
             if (HeadOnFootCamera) { activeOnFootCameras.Add("onFootHeadGoPro"); }
             if (ShoulderOnFootCamera) { activeOnFootCameras.Add("onFootShoulderGoPro"); } 
+            if (OnFootWeaponCam) { activeOnFootCameras.Add("onFootWeaponGoPro"); }
             if (ChestOnFootCamera) { activeOnFootCameras.Add("onFootChestCamera"); }
             // An empty list would make the index lookups in OnFootCamera throw, so the close
             // default is forced back on. The menu checkbox is ticked to match.
@@ -257,6 +265,7 @@ namespace ViewPointV
 
             if (playerPed.IsOnFoot)
             {
+                currentOnFootCamera = NextCamera(activeOnFootCameras, currentOnFootCamera, "onFoot");
                 // With link on, aiming uses whichever on-foot camera is current and overrides the
                 // saved aim camera every tick.
                 if (link) { savedOnFootAimCamera = activeOnFootCameras[currentOnFootCamera]; }
@@ -273,9 +282,39 @@ namespace ViewPointV
             {
                 // Aircraft return to the game camera. All custom cameras are reset on every tick
                 // while the player is flying.
-                if (!playerPed.CurrentVehicle.IsAircraft && !playerPed.CurrentVehicle.IsPlane && !playerPed.CurrentVehicle.IsHelicopter) {InVehicleCamera(); }
+                if (!playerPed.CurrentVehicle.IsAircraft && !playerPed.CurrentVehicle.IsPlane && !playerPed.CurrentVehicle.IsHelicopter)
+                {
+                    currentInVehicleCamera = NextCamera(activeInVehicleCameras, currentInVehicleCamera, "inVehicle");
+                    // The vehicle cameras' own look-behind views replace the game's while control
+                    // 79 is held.
+                    VehicleChaseCam.lookBack = VehicleFirstPersonCamera.lookBack = Function.Call<bool>(Hash.IS_DISABLED_CONTROL_PRESSED, 0, 79);
+                    InVehicleCamera();
+                }
                 else { ResetAllCameras(); }
             }
+        }
+        /// <summary>
+        /// The game's next-camera control (0) moves to the next camera of the list, wrapping
+        /// round, and saves its name under [CURRENT] so the next start restores it.
+        /// </summary>
+        static int NextCamera(List<string> cameras, int current, string key)
+        {
+            if (!Function.Call<bool>(Hash.IS_DISABLED_CONTROL_JUST_PRESSED, 0, 0)) { return current; }
+            current = (current + 1) % cameras.Count;
+            ViewPointSettings.SetValue("CURRENT", key, cameras[current]);
+            ViewPointSettings.Save();
+            return current;
+        }
+        void onKeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == menuKey) { MainMenu.Toggle(); }
+            if (e.KeyCode == lookLeftKey) { VehicleChaseCam.lookLeft = true; }
+            if (e.KeyCode == lookRightKey) { VehicleChaseCam.lookRight = true; }
+        }
+        void onKeyUp(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == lookLeftKey) { VehicleChaseCam.lookLeft = false; }
+            if (e.KeyCode == lookRightKey) { VehicleChaseCam.lookRight = false; }
         }
         void OnFootCamera()
         {

@@ -214,9 +214,10 @@ namespace ViewPointV
             CameraManager.OverlaySettings.SetValue<string>("TEXT", "fpCamera", overlayText);
             CameraManager.OverlaySettings.Save();
 
-            // The default HUD reticle is only allowed when both stabilization and
-            // stabilizationOnAim are on. Otherwise the custom sprite reticle is always used.
-            if (!stabilization || !stabilizationOnAim)
+            // The default HUD reticle is only allowed while both stabilization and
+            // stabilizationOnAim are off, as the menu offers it. Otherwise the custom sprite
+            // reticle is used.
+            if (stabilization || stabilizationOnAim)
             {
                 defaultReticle = false;
             }
@@ -744,6 +745,10 @@ namespace ViewPointV
                 camPos = Function.Call<Vector3>(Hash.GET_GAMEPLAY_CAM_COORD);
                 camRot = Function.Call<Vector3>(Hash.GET_GAMEPLAY_CAM_ROT);
             }
+            // The ray follows an eased rotation, so the reticle trails quick turns: each frame
+            // closes reticleSmoothingFactor of the gap, and a factor of 1 follows at once.
+            smoothedCamRot += (camRot - smoothedCamRot) * reticleSmoothingFactor;
+            camRot = smoothedCamRot;
 
 
 
@@ -796,7 +801,7 @@ namespace ViewPointV
         private static void DrawReticle(Camera cam)
         {
             // Shows the game's HUD reticle component and skips the sprite entirely.
-            if (defaultReticle && stabilization)
+            if (defaultReticle)
             {
                 Function.Call(GTA.Native.Hash.SHOW_HUD_COMPONENT_THIS_FRAME, 14);
                 Function.Call(Hash.SET_HUD_COMPONENT_POSITION, 14, 0f, 0f);

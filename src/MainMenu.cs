@@ -83,6 +83,7 @@ namespace ViewPointV
             // CollisionFXButton is non-null only after Load above, so this line has to stay after
             // the Load call.
             CollisionFXButton.Activated += CollisionFXButton_Activated;
+            OverlayButton.Activated += OverlayButton_Activated;
 
             // onFoot defaults
             defaultOnFoot0_CheckBox.CheckboxChanged += DefaultOnFoot0_CheckboxChanged;
@@ -267,7 +268,7 @@ namespace ViewPointV
             }
             else if (Game.Player.Character.IsInVehicle())
             {
-                // Only three in-vehicle views open an editor. Any other name leaves both menus as
+                // Only four in-vehicle views open an editor. Any other name leaves both menus as
                 // they are.
                 string s = CameraManager.activeInVehicleCameras[CameraManager.currentInVehicleCamera];
 
@@ -285,6 +286,11 @@ namespace ViewPointV
                 {
                     ViewPointV.MainMenu.Toggle();
                     ViewPointV.DashCamMenu.Toggle();
+                }
+                else if (s == "INVEHICLECINEMATICCHASECAM")
+                {
+                    ViewPointV.MainMenu.Toggle();
+                    ViewPointV.VehicleChase2Menu.Toggle();
                 }
             }
         }
@@ -621,9 +627,9 @@ namespace ViewPointV
                 {
                     string s = CameraManager.activeInVehicleCameras[CameraManager.currentInVehicleCamera];
                     
-                    // Only these in-vehicle views have an editor. The cinematic chase and default
-                    // vehicle cameras return false.
-                    if(s == "inVehicleFP" || s == "inVehicleRacingCam" || s == "inVehicleDashCam")
+                    // Only these in-vehicle views have an editor. The default vehicle cameras return
+                    // false.
+                    if(s == "inVehicleFP" || s == "inVehicleRacingCam" || s == "inVehicleDashCam" || s == "INVEHICLECINEMATICCHASECAM")
                     {
                         return true;
                     }

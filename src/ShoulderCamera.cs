@@ -149,7 +149,7 @@ namespace ViewPointV
             reticle = CameraManager.ShoulderCameraSettings.GetValue<bool>("SETTINGS", "reticle", true);
             cameraEffect = CameraManager.ShoulderCameraSettings.GetValue<bool>("SETTINGS", "cameraEffect", true);
 
-            overlay = CameraManager.ShoulderCameraSettings.GetValue<bool>("SETTINGS", "overlay", false);
+            overlay = CameraManager.ShoulderCameraSettings.GetValue<bool>("SETTINGS", "overlay", true);
             turnWithMouse = CameraManager.ShoulderCameraSettings.GetValue<bool>("SETTINGS", "mouseTurn", false);
 
             // Writes the caption back and saves, so the default text lands in the overlay settings

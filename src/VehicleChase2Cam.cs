@@ -97,6 +97,7 @@ namespace ViewPointV
         /// </summary>
         public static void Set(Camera cam)
         {
+            Load();
             Ped player = Game.Player.Character;
             Vehicle vehicle = player.CurrentVehicle;
 
@@ -132,11 +133,12 @@ namespace ViewPointV
 
 
         /// <summary>
-        /// Only maxFOV is read here; it applies the next time Set creates a camera.
+        /// maxFOV applies the next time Set creates a camera; the radar setting at once.
         /// </summary>
         public static void Load()
         {
             maxFOV = CameraManager.CinematicChaseCamSettings.GetValue("SETTINGS", "maxFOV", 0);
+            hideRadar = !CameraManager.CinematicChaseCamSettings.GetValue("SETTINGS", "radar", true);
         }
     }
 }

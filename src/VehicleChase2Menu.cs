@@ -28,8 +28,8 @@ namespace ViewPointV
         public static NativeCheckboxItem radar = new NativeCheckboxItem("Toggle Radar", CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "radar", true));
         public static NativeCheckboxItem fovToggleBox = new NativeCheckboxItem("Dynamic FOV", CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "maxFOV", true));
         /// <summary>
-        /// Slider runs 0 to 30; the stored value is an offset, so the description shows Value + 70
-        /// (a value of 10 reads as 80).
+        /// Slider runs 0 to 30; the stored value is an offset, so the description shows Value + 60
+        /// (a value of 10 reads as 70).
         /// </summary>
         public static NativeSliderItem maxFOV = new NativeSliderItem("Maximum FOV", "High values may impact perfomance", 30, CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "maxFOV", 0));
 
@@ -88,9 +88,9 @@ namespace ViewPointV
 
         private void GlobalMaxFov_ValueChanged(object sender, System.EventArgs e)
         {
-            // The camera itself adds 60 to the same stored value, so this label reads 10 higher
-            // than the field of view the camera is created with.
-            maxFOV.Description = $"Max FOV: {maxFOV.Value + 70}";
+            // The camera itself adds 60 to the same stored value, so this label shows the field of
+            // view the camera is created with.
+            maxFOV.Description = $"Max FOV: {maxFOV.Value + 60}";
             CameraManager.CinematicChaseCamSettings.SetValue("SETTINGS", "maxFOV", maxFOV.Value);
             CameraManager.CinematicChaseCamSettings.Save();
             VehicleChase2Cam.Load();

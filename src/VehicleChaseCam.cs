@@ -167,10 +167,9 @@ namespace ViewPointV
 
             invertX = CameraManager.VehicleChaseCamSettings.GetValue<bool>("GLOBAL", "invertX", false);
 
-            fovToggle = CameraManager.VehicleChaseCamSettings.GetValue<bool>("GLOBAL", "maxFOV", true);
+            fovToggle = CameraManager.VehicleChaseCamSettings.GetValue<bool>("GLOBAL", "dynamicFOV", true);
 
-            // The "maxFOV" key is read twice: as a bool for the FOV toggle above, and as an int
-            // that is added to the 70-degree ceiling.
+            // The "maxFOV" setting is added to the 70-degree ceiling.
             float globalFOVmod = CameraManager.VehicleChaseCamSettings.GetValue<int>("GLOBAL", "maxFOV", 0);
             _maxFOV = maxFOV + globalFOVmod;
             _maxOffsetX = sizeX + maxOffsetX;

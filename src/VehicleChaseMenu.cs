@@ -26,10 +26,10 @@ namespace ViewPointV
 
         public static NativeCheckboxItem radar = new NativeCheckboxItem("Toggle Radar", CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "radar", true));
         /// <summary>
-        /// Both the dynamic FOV checkbox and the max FOV slider use the key "maxFOV", one as a bool
-        /// and one as an int, so they share one stored entry.
+        /// The dynamic FOV checkbox is stored under "dynamicFOV", apart from the max FOV slider's
+        /// "maxFOV".
         /// </summary>
-        public static NativeCheckboxItem fovToggleBox = new NativeCheckboxItem("Dynamic FOV", CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "maxFOV", true));
+        public static NativeCheckboxItem fovToggleBox = new NativeCheckboxItem("Dynamic FOV", CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "dynamicFOV", true));
         public static NativeCheckboxItem invertCameraBox = new NativeCheckboxItem("Invert drift camera", CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "invertX", false));
         public static NativeSliderItem globalMaxFov = new NativeSliderItem("Maximum FOV", "High values may impact perfomance", 30, CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "maxFOV", 0));
         /// <summary>
@@ -151,9 +151,7 @@ namespace ViewPointV
 
         private void FovToggleBox_CheckboxChanged(object sender, EventArgs e)
         {
-            // Writes a bool under the same "maxFOV" key the max FOV slider writes an int to, so
-            // each change replaces the other's value.
-            CameraManager.VehicleChaseCamSettings.SetValue("GLOBAL", "maxFOV", fovToggleBox.Checked);
+            CameraManager.VehicleChaseCamSettings.SetValue("GLOBAL", "dynamicFOV", fovToggleBox.Checked);
             CameraManager.VehicleChaseCamSettings.Save();
             VehicleChaseCam.Load();
         }
@@ -294,8 +292,7 @@ namespace ViewPointV
                 globalMaxFov.Value = CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "maxFOV", 0);
 
                 radar.Checked = CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "radar", true);
-                // Reads the same key as the max FOV slider above, as a bool.
-                fovToggleBox.Checked = CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "maxFOV", true);
+                fovToggleBox.Checked = CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "dynamicFOV", true);
                 invertCameraBox.Checked = CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "invertX", false);
                 globalOffsetY.Value = CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "offsetY", 30);
                 globalOffsetZ.Value = CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "offsetZ", 40);

@@ -162,7 +162,7 @@ namespace ViewPointV
             String currentVehicle = Game.Player.Character.CurrentVehicle.DisplayName;
             radar = CameraManager.VehicleFirstPersonCameraSettings.GetValue("GLOBAL", "radar", true);
             invertX = CameraManager.VehicleFirstPersonCameraSettings.GetValue("GLOBAL", "invertX", false);
-            fovToggle = CameraManager.VehicleFirstPersonCameraSettings.GetValue("GLOBAL", "maxFOV", true);
+            fovToggle = CameraManager.VehicleFirstPersonCameraSettings.GetValue("GLOBAL", "dynamicFOV", true);
             overlay = CameraManager.VehicleFirstPersonCameraSettings.GetValue("GLOBAL", "overlay", false);
             cameraEffect = CameraManager.VehicleFirstPersonCameraSettings.GetValue("GLOBAL", "cameraEffect", false);
             stabilizer = CameraManager.VehicleFirstPersonCameraSettings.GetValue("GLOBAL", "stabilizer", true);
@@ -518,6 +518,7 @@ namespace ViewPointV
             float pidOutputY = (KpY * errorY) + (KiY * integralY) + (KdY * derivativeY);
 
             offY = HelperFunctions.CatmullRom(GetPreviousOffY(), offY, offY + pidOutputY, GetNextOffY(), currentTransitionSpeed);
+            previousErrorY = errorY;
             AddToBufferY(offY);
 
 

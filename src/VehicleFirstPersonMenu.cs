@@ -36,7 +36,7 @@ namespace ViewPointV
         /// </summary>
         public static NativeCheckboxItem radar = new NativeCheckboxItem("Toggle Radar", CameraManager.VehicleFirstPersonCameraSettings.GetValue<bool>("GLOBAL", "radar", true));
         private static NativeCheckboxItem stabilization = new NativeCheckboxItem("Video Stabilization", "Eliminates excessive shake and movement by attaching the camera to player's core instead of it's head", CameraManager.HeadCameraSettings.GetValue<bool>("GLOBAL", "stabilizer", false));
-        public static NativeCheckboxItem fovToggleBox = new NativeCheckboxItem("Dynamic FOV", CameraManager.VehicleFirstPersonCameraSettings.GetValue<bool>("GLOBAL", "maxFOV", true));
+        public static NativeCheckboxItem fovToggleBox = new NativeCheckboxItem("Dynamic FOV", CameraManager.VehicleFirstPersonCameraSettings.GetValue<bool>("GLOBAL", "dynamicFOV", true));
         public static NativeCheckboxItem overlay = new NativeCheckboxItem("Axon Bodycam Overlay", CameraManager.VehicleFirstPersonCameraSettings.GetValue<bool>("GLOBAL", "overlay", false));
         public static NativeCheckboxItem cameraEffect = new NativeCheckboxItem("Camera Effect", CameraManager.VehicleFirstPersonCameraSettings.GetValue<bool>("GLOBAL", "cameraEffect", false));
         public static NativeCheckboxItem invertCameraBox = new NativeCheckboxItem("Invert drift camera", CameraManager.VehicleFirstPersonCameraSettings.GetValue<bool>("GLOBAL", "invertX", false));
@@ -169,7 +169,7 @@ namespace ViewPointV
 
         private void FovToggleBox_CheckboxChanged(object sender, EventArgs e)
         {
-            CameraManager.VehicleFirstPersonCameraSettings.SetValue("GLOBAL", "maxFOV", fovToggleBox.Checked);
+            CameraManager.VehicleFirstPersonCameraSettings.SetValue("GLOBAL", "dynamicFOV", fovToggleBox.Checked);
             CameraManager.VehicleFirstPersonCameraSettings.Save();
             VehicleFirstPersonCamera.Load();
         }
@@ -294,7 +294,7 @@ namespace ViewPointV
             if (veh != null)
             {
                 stabilization.Checked = CameraManager.VehicleFirstPersonCameraSettings.GetValue("GLOBAL", "stabilizer", true);
-                fovToggleBox.Checked = CameraManager.VehicleFirstPersonCameraSettings.GetValue("GLOBAL", "maxFOV", true);
+                fovToggleBox.Checked = CameraManager.VehicleFirstPersonCameraSettings.GetValue("GLOBAL", "dynamicFOV", true);
                 invertCameraBox.Checked = CameraManager.VehicleFirstPersonCameraSettings.GetValue("GLOBAL", "invertX", false);
                 overlay.Checked = CameraManager.VehicleFirstPersonCameraSettings.GetValue("GLOBAL", "overlay", false);
                 cameraEffect.Checked = CameraManager.VehicleFirstPersonCameraSettings.GetValue("GLOBAL", "cameraEffect", false);

@@ -152,6 +152,7 @@ namespace LemonUI.Menus
             {
                 Text((i == SelectedIndex ? "> " : "  ") + items[i].Title + items[i].State + (items[i].Enabled ? "" : " (disabled)"));
             }
+            if (items.Count > 0 && items[SelectedIndex].Description != "") { Text("description: " + items[SelectedIndex].Description); }
         }
 
         static void Text(string line) =>

@@ -122,7 +122,7 @@ namespace SHVDN
         }
 
         public static string Describe(Vector3 v) =>
-            string.Format(CultureInfo.InvariantCulture, "({0:0.###}, {1:0.###}, {2:0.###})", v.X, v.Y, v.Z);
+            string.Format(CultureInfo.InvariantCulture, "({0:0.####}, {1:0.####}, {2:0.####})", v.X, v.Y, v.Z);
 
         static float Sin(float degrees) => (float)Math.Sin(degrees * Math.PI / 180);
         static float Cos(float degrees) => (float)Math.Cos(degrees * Math.PI / 180);

@@ -82,7 +82,7 @@ namespace Host
                 switch (w[0].ToLowerInvariant())
                 {
                     case "run": RunFrames(int.Parse(arg(1, "1")), output); break;
-                    case "press": Sim.Presses.Add(Control(arg(1))); RunFrames(1, output); break;
+                    case "press": Sim.Presses.Add(Control(arg(1))); RunFrames(2, output); break;
                     case "hold": Sim.Holds.Add(Control(arg(1))); break;
                     case "release": Sim.Holds.Remove(Control(arg(1))); break;
                     case "key": Key(arg(1), int.Parse(arg(2, "1")), output); break;
