@@ -49,6 +49,23 @@ namespace ViewPointV.Tests
 
         public static ScriptHost Host => host;
 
+        /// <summary>Starts the host program as a player does, in the given game folder, with typed input.</summary>
+        public static string RunProgram(string folder, string input)
+        {
+            var start = new System.Diagnostics.ProcessStartInfo("mono", $"Host.exe \"{folder}\"")
+            {
+                WorkingDirectory = folder, RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false,
+            };
+            using (var program = System.Diagnostics.Process.Start(start))
+            {
+                program.StandardInput.Write(input + "\nquit\n");
+                program.StandardInput.Close();
+                string output = program.StandardOutput.ReadToEnd();
+                program.WaitForExit();
+                return output;
+            }
+        }
+
         public static string Run(params string[] commands)
         {
             var output = new StringWriter();
@@ -93,12 +110,26 @@ namespace ViewPointV.Tests
 
         static string Current() => SHVDN.Sim.Place == SHVDN.PlayerPlace.InVehicle ? InVehicleCamera : OnFootCamera;
 
-        /// <summary>Menu input: up, down, left, right, accept or cancel, each pressed once.</summary>
-        public static void Menu(string moves)
+        /// <summary>
+        /// Menu input, steps split by ';': up, down, left, right, accept or cancel, pressed once or
+        /// "right*5" times; any other step selects the visible item of that title by pressing down.
+        /// </summary>
+        public static void Menu(string steps)
         {
-            foreach (string move in moves.Split(' '))
+            foreach (string step in steps.Split(';'))
             {
-                Run("press Frontend" + char.ToUpper(move[0]) + move.Substring(1));
+                string[] move = step.Split('*');
+                if (new[] { "up", "down", "left", "right", "accept", "cancel" }.Contains(move[0]))
+                {
+                    for (int i = 0; i < (move.Length > 1 ? int.Parse(move[1]) : 1); i++)
+                    {
+                        Run("press Frontend" + char.ToUpper(move[0][0]) + move[0].Substring(1));
+                    }
+                    continue;
+                }
+                var selected = new Regex("^text: > " + Regex.Escape(step) + @"( \[.\]| <[^>]*>| >>| < .* >)?( \(disabled\))?$", RegexOptions.Multiline);
+                for (int i = 0; i < 20 && !selected.IsMatch(State.Replace("\r", "")); i++) { Run("press FrontendDown"); }
+                Assert.Matches(selected, State.Replace("\r", ""));
             }
         }
 

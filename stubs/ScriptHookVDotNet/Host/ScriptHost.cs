@@ -53,8 +53,8 @@ namespace Host
                 {
                     if (!Raise(script, s => s.RaiseTick(), output)) { scripts.Remove(script); }
                 }
-                // Frames are paced at 100 per second at most, like a running game.
-                int wait = 10 - (int)(DateTime.UtcNow - started).TotalMilliseconds;
+                // Frames are paced at about 60 a second, like a running game.
+                int wait = 16 - (int)(DateTime.UtcNow - started).TotalMilliseconds;
                 if (wait > 0) { Thread.Sleep(wait); }
             }
         }
