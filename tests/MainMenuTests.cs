@@ -88,9 +88,14 @@ namespace ViewPointV.Tests
         [Fact]
         public void OverlayAndCollisionFXButtonsOpenTheirMenus()
         {
+            // The button's handler reloads the overlay menu from the settings as it opens it.
+            var settings = (GTA.ScriptSettings)Game.Static("CameraManager", "OverlaySettings");
+            settings.SetValue("SETTINGS", "logoSize", 30);
             Game.Run("key F10");
             Game.Menu("Configure Overlay;accept");
+            settings.SetValue("SETTINGS", "logoSize", 24);
             Assert.Equal("text: menu: ~q~View~f~Point~w~V / Overlay Settings", Game.MenuTitle);
+            Assert.Contains("Logo Scale <30/50>", Game.State);
             Game.Menu("cancel;Configure CollisionFX;accept");
             Assert.Equal("text: menu: ~q~View~f~Point~w~V / CollisionFX Settings", Game.MenuTitle);
             Game.Menu("cancel");

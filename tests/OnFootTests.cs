@@ -33,11 +33,13 @@ namespace ViewPointV.Tests
         [Fact]
         public void Job02_ThirdPersonCameraEasesAfterTheGameplayCamera()
         {
+            Game.SwitchTo("defaultOnFootFar");
             Game.SwitchTo("onFootDrone");
             Assert.Matches(@"camera: \d+ fov 50 ", Game.Camera);
-            Game.Run("camrot 0 0 90", "run 10");
+            // It eases the short way round: from heading 0 toward 350 it turns left, through -5.
+            Game.Run("camrot 0 0 350", "run 10");
             float heading = float.Parse(Regex.Match(Game.Camera, @"rotation \([^,]+, [^,]+, ([-\d.]+)\)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
-            Assert.InRange(heading, 10f, 80f);
+            Assert.InRange(heading, -9f, -1f);
 
             Game.SwitchTo("defaultOnFootFP");
             Assert.Equal("camera: gameplay", Game.Camera);
@@ -71,6 +73,8 @@ namespace ViewPointV.Tests
             Game.SwitchTo(camera);
             Assert.Matches($@"camera: \d+ fov {fov} .* attached {attached}", Game.Camera);
             Assert.Equal(overlay, Game.State.Contains("AXON BODY 3"));
+            Game.SwitchTo("defaultOnFootClose");
+            Assert.Equal("camera: gameplay", Game.Camera);
         }
 
         [Fact]
