@@ -4,6 +4,7 @@ using Xunit;
 namespace ViewPointV.Tests
 {
     /// <summary>Job 15: the ini files, read at a start of the host program, each in a fresh game folder.</summary>
+    [Collection("game")]
     public class SettingsTests
     {
         static string FolderWith(string file, string text)
