@@ -46,17 +46,8 @@ namespace LemonUI.Menus
     public delegate void SelectedEventHandler(object sender, SelectedEventArgs e);
     public delegate void ItemChangedEventHandler<T>(object sender, ItemChangedEventArgs<T> e);
 
-    public class SelectedEventArgs : System.EventArgs
-    {
-        public SelectedEventArgs(int index) { Index = index; }
-        public int Index { get; }
-    }
-
-    public class ItemChangedEventArgs<T> : System.EventArgs
-    {
-        public ItemChangedEventArgs(T item) { Object = item; }
-        public T Object { get; }
-    }
+    public class SelectedEventArgs : System.EventArgs { }
+    public class ItemChangedEventArgs<T> : System.EventArgs { }
 
     public class NativeMenu
     {
@@ -141,8 +132,8 @@ namespace LemonUI.Menus
         void Select(int index)
         {
             SelectedIndex = index;
-            SelectedIndexChanged?.Invoke(this, new SelectedEventArgs(index));
-            items[index].RaiseSelected(index);
+            SelectedIndexChanged?.Invoke(this, new SelectedEventArgs());
+            items[index].RaiseSelected();
         }
 
         void Draw()
@@ -172,7 +163,7 @@ namespace LemonUI.Menus
         internal virtual void GoLeft() { }
         internal virtual void GoRight() { }
         internal virtual void Activate() => Activated?.Invoke(this, System.EventArgs.Empty);
-        internal void RaiseSelected(int index) => Selected?.Invoke(this, new SelectedEventArgs(index));
+        internal void RaiseSelected() => Selected?.Invoke(this, new SelectedEventArgs());
     }
 
     public class NativeCheckboxItem : NativeItem
@@ -237,7 +228,7 @@ namespace LemonUI.Menus
         {
             if (items.Count == 0) { return; }
             index = (index + step) % items.Count;
-            ItemChanged?.Invoke(this, new ItemChangedEventArgs<T>(SelectedItem));
+            ItemChanged?.Invoke(this, new ItemChangedEventArgs<T>());
         }
     }
 
