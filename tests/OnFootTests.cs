@@ -54,9 +54,13 @@ namespace ViewPointV.Tests
             Assert.Contains("attached ped 1 bone 39317 ", Game.Camera);
             Assert.Contains("AXON BODY 3", Game.State);
 
-            // Control 36 shows the game's sniper scope while aiming a sniper rifle.
+            // Control 36 shows the game's sniper scope while aiming a sniper rifle; pressed again, the camera comes back.
+            string firstPerson = Game.Camera.Split(' ')[1];
             Game.Run("weapon Sniper", "aim on", "press Duck");
             Assert.Equal("camera: gameplay", Game.Camera);
+            Game.Run("press Duck");
+            Assert.StartsWith($"camera: {firstPerson} ", Game.Camera);
+            Assert.Contains("attached ped 1 bone 39317 ", Game.Camera);
 
             Game.SwitchTo("defaultOnFootClose");
             Assert.Equal("camera: gameplay", Game.Camera);

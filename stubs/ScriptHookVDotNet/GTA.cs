@@ -28,17 +28,24 @@ namespace GTA
         public static Camera CreateCamera(Vector3 position, Vector3 rotation, float fov) =>
             new Camera(Sim.CreateCamera(position, rotation, fov));
 
-        /// <summary>Never null: it wraps the rendering camera's handle, -1 for the gameplay camera.</summary>
+        /// <summary>
+        /// Never null: it wraps the rendering camera's handle, -1 for the gameplay camera. Null stops
+        /// rendering scripted cameras; any other camera is made active, if it exists, and they render again.
+        /// </summary>
         public static Camera RenderingCamera
         {
             get => new Camera(Sim.RenderingCamera);
-            set => Sim.RenderingCamera = value != null && Sim.Cam(value.Handle) != null ? value.Handle : -1;
+            set
+            {
+                if (value != null && Sim.Cam(value.Handle) != null) { Sim.ActiveCamera = value.Handle; }
+                Sim.RenderScriptCams = value != null;
+            }
         }
 
         public static void DestroyAllCameras()
         {
             Sim.Cameras.Clear();
-            Sim.RenderingCamera = -1;
+            Sim.ActiveCamera = -1;
         }
 
         public static RaycastResult Raycast(Vector3 source, Vector3 target, IntersectFlags flags, Entity ignore = null) => new RaycastResult();

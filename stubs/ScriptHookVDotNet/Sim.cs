@@ -37,9 +37,12 @@ namespace SHVDN
         public static bool VehicleIsAircraft;
         public static float VehicleSpeed, VehicleSteering;
 
-        // Cameras: scripted ones by handle; -1 renders the gameplay camera.
+        // Cameras: scripted ones by handle, the active one (-1 for none), and whether scripted cameras
+        // render; the rendering camera is the active one while they do and it exists, else -1, the gameplay camera.
         public static readonly Dictionary<int, CamState> Cameras = new Dictionary<int, CamState>();
-        public static int RenderingCamera = -1;
+        public static int ActiveCamera = -1;
+        public static bool RenderScriptCams;
+        public static int RenderingCamera => RenderScriptCams && Cameras.ContainsKey(ActiveCamera) ? ActiveCamera : -1;
         static int nextCameraHandle = 1;
         public static Vector3 GameplayRotation;
 
@@ -95,6 +98,7 @@ namespace SHVDN
         public static int CreateCamera(Vector3 position, Vector3 rotation, float fov)
         {
             Cameras[nextCameraHandle] = new CamState { Position = position, Rotation = rotation, Fov = fov };
+            ActiveCamera = nextCameraHandle;
             return nextCameraHandle++;
         }
 
@@ -103,7 +107,7 @@ namespace SHVDN
         public static void DestroyCamera(int handle)
         {
             Cameras.Remove(handle);
-            if (RenderingCamera == handle) { RenderingCamera = -1; }
+            if (ActiveCamera == handle) { ActiveCamera = -1; }
         }
 
         /// <summary>Where a point lands on the screen (0..1) as the rendering camera sees it.</summary>
