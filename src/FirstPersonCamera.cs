@@ -180,6 +180,7 @@ namespace ViewPointV
             // Destroys every scripted camera, not just the one created in Set.
             World.DestroyAllCameras();
             isSet = false;
+            Function.Call(Hash.DISPLAY_RADAR, true);
         }
         public static void Load()
         {

@@ -521,6 +521,7 @@ namespace ViewPointV
             fp_CheckBox.Checked = CameraManager.ViewPointSettings.GetValue<bool>("ACTIVECAMLIST", "ONFOOTFP", true);
             head_CheckBox.Checked = CameraManager.ViewPointSettings.GetValue<bool>("ACTIVECAMLIST", "ONFOOTHEADGOPRO", true);
             shoulder_CheckBox.Checked = CameraManager.ViewPointSettings.GetValue<bool>("ACTIVECAMLIST", "ONFOOTSHOULDERGOPRO", true);
+            chestCamera_CheckBox.Checked = CameraManager.ViewPointSettings.GetValue<bool>("ACTIVECAMLIST", "ONFOOTCHESTCAMERA", true);
 
             // inVehicle
             defaultVeh0_CheckBox.Checked = CameraManager.ViewPointSettings.GetValue<bool>("ACTIVECAMLIST", "INVEHICLEDEFAULTCLOSE", true);

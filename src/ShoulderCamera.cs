@@ -136,6 +136,7 @@ namespace ViewPointV
             }
 
             isSet = false;
+            Function.Call(Hash.DISPLAY_RADAR, true);
         }
 
         public static void Load()

@@ -135,6 +135,7 @@ namespace ViewPointV
             World.RenderingCamera = null;
             World.DestroyAllCameras();
             isSet = false;
+            Function.Call(Hash.DISPLAY_RADAR, true);
         }
 
         public static void Load()

@@ -608,6 +608,7 @@ namespace ViewPointV
             Function.Call(Hash.SET_TIMECYCLE_MODIFIER_STRENGTH, 0f);
 
             isSet = false;
+            Function.Call(Hash.DISPLAY_RADAR, true);
         }
 
 

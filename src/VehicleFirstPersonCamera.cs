@@ -618,6 +618,7 @@ namespace ViewPointV
             }
 
             isSet = false;
+            Function.Call(Hash.DISPLAY_RADAR, true);
         }
         /// <summary>
         /// Values below 0.01 are snapped to zero, so resting noise does not feed the average.

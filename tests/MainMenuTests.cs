@@ -32,6 +32,14 @@ namespace ViewPointV.Tests
         }
 
         [Fact]
+        public void ToggleCamerasShowsTheChestCameraTickedOnAFirstStart()
+        {
+            Game.Run("key F10");
+            Game.Menu("Toggle Cameras;accept");
+            Assert.Contains("text:   ~q~View~f~Point~w~V: ~y~On Foot ~s~Chest Camera [x]", Game.State);
+        }
+
+        [Fact]
         public void UntickingTheLastOnFootCameraKeepsTheCloseViewAndWarns()
         {
             var settings = (GTA.ScriptSettings)Game.Static("CameraManager", "ViewPointSettings");

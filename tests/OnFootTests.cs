@@ -82,6 +82,21 @@ namespace ViewPointV.Tests
         }
 
         [Fact]
+        public void LeavingTheThirdPersonOrShoulderCameraShowsTheRadarAgain()
+        {
+            Game.SwitchTo("onFootDrone");
+            Assert.Contains("radar: hidden", Game.State);
+            Game.SwitchTo("defaultOnFootFP");
+            Assert.Contains("radar: shown", Game.State);
+
+            // An aircraft gets the game camera straight from the shoulder camera.
+            Game.SwitchTo("onFootShoulderGoPro");
+            Assert.Contains("radar: hidden", Game.State);
+            Game.Run("vehicle LAZER aircraft", "run 2");
+            Assert.Contains("radar: shown", Game.State);
+        }
+
+        [Fact]
         public void Job05_AimingRendersTheChosenAimCameraOrWithLinkTheCurrentOne()
         {
             Game.Run("key F10");
