@@ -109,11 +109,11 @@ namespace ViewPointV
 
         /// <summary>
         /// Reads global flags and FOV from the GLOBAL section and offsets from the section named
-        /// after the vehicle. Needs a current vehicle and a rendering camera, since both are
-        /// dereferenced.
+        /// after the vehicle. On foot it reads nothing; Set loads again in the next vehicle.
         /// </summary>
         public static void Load()
         {
+            if (Game.Player.Character.CurrentVehicle == null) { return; }
             var vehicleName = Game.Player.Character.CurrentVehicle.DisplayName;
             cameraEffect = CameraManager.DashCamSettings.GetValue("GLOBAL", "cameraEffect", true);
             overlay = CameraManager.DashCamSettings.GetValue("GLOBAL", "overlay", true);

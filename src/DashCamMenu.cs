@@ -154,9 +154,9 @@ namespace ViewPointV
 
         private void offsetX_ValueChanged(object sender, EventArgs e)
         {
-            // Offset handlers need the player in a vehicle; the value is stored under its display
-            // name.
+            // The value is stored under the vehicle's display name; on foot nothing is stored.
             var vehName = Game.Player.Character.CurrentVehicle;
+            if (vehName == null) { return; }
             // Description shows the signed offset from centre, e.g. slider 52 shows 12.
             offsetX.Description = "Offset X: " + (offsetX.Value - 40);
             CameraManager.DashCamSettings.SetValue(vehName.DisplayName, "offsetX", offsetX.Value);
@@ -167,6 +167,7 @@ namespace ViewPointV
         private void offsetZ_ValueChanged(object sender, EventArgs e)
         {
             var vehName = Game.Player.Character.CurrentVehicle;
+            if (vehName == null) { return; }
             offsetZ.Description = "Offset Z: " + (offsetZ.Value - 40);
             CameraManager.DashCamSettings.SetValue(vehName.DisplayName, "offsetZ", offsetZ.Value);
             CameraManager.DashCamSettings.Save();
@@ -176,6 +177,7 @@ namespace ViewPointV
         private void offsetY_ValueChanged(object sender, EventArgs e)
         {
             var vehName = Game.Player.Character.CurrentVehicle;
+            if (vehName == null) { return; }
             offsetY.Description = "Offset Y: " + (offsetY.Value - 30);
             CameraManager.DashCamSettings.SetValue(vehName.DisplayName, "offsetY", offsetY.Value);
             CameraManager.DashCamSettings.Save();

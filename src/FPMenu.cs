@@ -342,6 +342,7 @@ namespace ViewPointV
         private static void Reload()
         {
             stabilization.Checked = CameraManager.OnFootFirstPersonCameraSettings.GetValue<bool>("SETTINGS", "stabilization", true);
+            stabilizationOnAim.Checked = CameraManager.OnFootFirstPersonCameraSettings.GetValue<bool>("SETTINGS", "stabilizationOnAim", false);
             // The default here is true, while the field set-up uses false. The two only differ
             // when the key is missing from the file.
             hideRadar.Checked = CameraManager.OnFootFirstPersonCameraSettings.GetValue<bool>("SETTINGS", "hideRadar", true);

@@ -176,6 +176,7 @@ namespace ViewPointV
             Function.Call(Hash.SET_TIMECYCLE_MODIFIER_STRENGTH, 0f);
 
             HelperFunctions.RestoreHeadAndProps();
+            Audio.SetAudioFlag(AudioFlags.ForceSniperAudio, false);
             World.RenderingCamera = null;
             // Destroys every scripted camera, not just the one created in Set.
             World.DestroyAllCameras();

@@ -21,17 +21,16 @@ namespace ViewPointV
         public static ObjectPool pool = new ObjectPool();
 
         /// <summary>
-        /// Initial checkbox and slider states come from VehicleChaseCamSettings at type load, while
-        /// the handlers write CinematicChaseCamSettings; Reload overwrites these states from the
-        /// cinematic file when the menu opens in a vehicle.
+        /// Initial checkbox and slider states come from CinematicChaseCamSettings at type load, the
+        /// file the handlers write; Reload reads them again when the menu opens in a vehicle.
         /// </summary>
-        public static NativeCheckboxItem radar = new NativeCheckboxItem("Toggle Radar", CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "radar", true));
-        public static NativeCheckboxItem fovToggleBox = new NativeCheckboxItem("Dynamic FOV", CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "maxFOV", true));
+        public static NativeCheckboxItem radar = new NativeCheckboxItem("Toggle Radar", CameraManager.CinematicChaseCamSettings.GetValue("SETTINGS", "radar", true));
+        public static NativeCheckboxItem fovToggleBox = new NativeCheckboxItem("Dynamic FOV", CameraManager.CinematicChaseCamSettings.GetValue("SETTINGS", "dynamicFOV", true));
         /// <summary>
         /// Slider runs 0 to 30; the stored value is an offset, so the description shows Value + 60
         /// (a value of 10 reads as 70).
         /// </summary>
-        public static NativeSliderItem maxFOV = new NativeSliderItem("Maximum FOV", "High values may impact perfomance", 30, CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "maxFOV", 0));
+        public static NativeSliderItem maxFOV = new NativeSliderItem("Maximum FOV", "High values may impact perfomance", 30, CameraManager.CinematicChaseCamSettings.GetValue("SETTINGS", "maxFOV", 0));
 
         public VehicleChase2Menu()
         {

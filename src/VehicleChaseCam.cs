@@ -153,6 +153,8 @@ namespace ViewPointV
         public static void Load()
         {
             Vehicle veh = Game.Player.Character.CurrentVehicle;
+            // On foot nothing is read; Set loads again in the next vehicle.
+            if (veh == null) { return; }
             string vehicle = veh.DisplayName;
 
 
@@ -278,7 +280,7 @@ namespace ViewPointV
             cam = World.CreateCamera(player.Position, player.Rotation, minFOV);
             Function.Call(Hash.SET_CAM_AFFECTS_AIMING, cam, false);
             cam.NearClip = 0.01f;
-            cam.FarClip = 0.01f;
+            cam.FarClip = 1000f;
             World.RenderingCamera = cam;
             isSet = true;
         }

@@ -40,10 +40,10 @@ namespace ViewPointV
         public static NativeSliderItem globalOffsetY = new NativeSliderItem("Offset Y", 60, CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "offsetY", 30));
         public static NativeSliderItem globalRotationZ = new NativeSliderItem("Rotation X", 80, CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "maxRotationZ", 40));
         /// <summary>
-        /// G-force sliders read their starting value from the first-person camera settings, but the
-        /// handlers write to the chase camera settings; Reload then reads the chase file.
+        /// G-force sliders read their starting value from the chase camera settings, which the
+        /// handlers write and Reload reads.
         /// </summary>
-        public static NativeSliderItem globalGForceMult = new NativeSliderItem("G-Force Sensitivity", 20, CameraManager.VehicleFirstPersonCameraSettings.GetValue("GLOBAL", "gForceMult", 10));
+        public static NativeSliderItem globalGForceMult = new NativeSliderItem("G-Force Sensitivity", 20, CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "gForceMult", 10));
 
         /// <summary>
         /// Per-vehicle sliders start from the global values until Reload reads the current
@@ -52,7 +52,7 @@ namespace ViewPointV
         public static NativeSliderItem individualOffsetY = new NativeSliderItem("Offset Y", 60, CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "offsetY", 30));
         public static NativeSliderItem individualOffsetZ = new NativeSliderItem("Offset Z", 80, CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "offsetZ", 40));
         public static NativeSliderItem individualRotationZ = new NativeSliderItem("Rotation X", 80, CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "maxRotationZ", 40));
-        public static NativeSliderItem individualGForceMult = new NativeSliderItem("G-Force Sensitivity", 20, CameraManager.VehicleFirstPersonCameraSettings.GetValue("GLOBAL", "gForceMult", 10));
+        public static NativeSliderItem individualGForceMult = new NativeSliderItem("G-Force Sensitivity", 20, CameraManager.VehicleChaseCamSettings.GetValue("GLOBAL", "gForceMult", 10));
 
         public VehicleChaseMenu()
         {
@@ -174,9 +174,10 @@ namespace ViewPointV
 
         private void IndividualRotationZ_ValueChanged(object sender, System.EventArgs e)
         {
-            // Per-vehicle handlers need the player in a vehicle; the section name is the display
-            // name, so all vehicles sharing a display name share settings.
+            // Per-vehicle handlers store nothing on foot; the section name is the display name, so
+            // all vehicles sharing a display name share settings.
             Vehicle vehicle = Game.Player.Character.CurrentVehicle;
+            if (vehicle == null) { return; }
             // Label subtracts the midpoint: a slider value of 55 reads as 15.
             individualRotationZ.Description = $"Rotation X: {individualRotationZ.Value - 40}";
             CameraManager.VehicleChaseCamSettings.SetValue($"{vehicle.DisplayName}", "maxRotationZ", individualRotationZ.Value);
@@ -196,6 +197,7 @@ namespace ViewPointV
         private void IndividualOffsetZ_ValueChanged(object sender, System.EventArgs e)
         {
             Vehicle vehicle = Game.Player.Character.CurrentVehicle;
+            if (vehicle == null) { return; }
             individualOffsetZ.Description = $"Offset Z: {individualOffsetZ.Value - 40}";
             CameraManager.VehicleChaseCamSettings.SetValue($"{vehicle.DisplayName}", "offsetZ", individualOffsetZ.Value);
             CameraManager.VehicleChaseCamSettings.Save();
@@ -205,6 +207,7 @@ namespace ViewPointV
         private void IndividualOffsetY_ValueChanged(object sender, System.EventArgs e)
         {
             Vehicle vehicle = Game.Player.Character.CurrentVehicle;
+            if (vehicle == null) { return; }
             individualOffsetY.Description = $"Offset Y: {individualOffsetY.Value - 30}";
             CameraManager.VehicleChaseCamSettings.SetValue($"{vehicle.DisplayName}", "offsetY", individualOffsetY.Value);
             CameraManager.VehicleChaseCamSettings.Save();
@@ -230,6 +233,7 @@ namespace ViewPointV
         private void IndividualGForceMult_ValueChanged(object sender, System.EventArgs e)
         {
             Vehicle vehicle = Game.Player.Character.CurrentVehicle;
+            if (vehicle == null) { return; }
             // Stored in tenths: 10 shows as 1.0, and the slider maximum of 20 as 2.0.
             individualGForceMult.Description = $"G-Force Sensitivity Multiplier: {individualGForceMult.Value / 10.0f}";
             CameraManager.VehicleChaseCamSettings.SetValue($"{vehicle.DisplayName}", "gForceMult", individualGForceMult.Value);
@@ -334,6 +338,9 @@ namespace ViewPointV
         private void onTick(object sender, EventArgs e)
         {
             pool.Process();
+            // The rotation preview ends when both submenus are hidden, which no index change
+            // reports.
+            if (!GlobalVehicleMenu.Visible && !IndividualVehicleMenu.Visible) { VehicleChaseCam.showRotation = false; }
         }
     }
 }

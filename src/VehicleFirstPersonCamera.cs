@@ -157,8 +157,9 @@ namespace ViewPointV
         /// </summary>
         public static void Load()
         {
-            // Assumes the player is in a vehicle. Both Set and Update only call this from a
+            // The menus call this on foot too, where nothing is read; Set loads again in the next
             // vehicle.
+            if (Game.Player.Character.CurrentVehicle == null) { return; }
             String currentVehicle = Game.Player.Character.CurrentVehicle.DisplayName;
             radar = CameraManager.VehicleFirstPersonCameraSettings.GetValue("GLOBAL", "radar", true);
             invertX = CameraManager.VehicleFirstPersonCameraSettings.GetValue("GLOBAL", "invertX", false);
@@ -321,7 +322,7 @@ namespace ViewPointV
 
             GameplayCamera.RelativeHeading = 0;
             GameplayCamera.RelativePitch = 0;
-            Vector3 pedpos = Function.Call<Vector3>((Hash)0x44A8FCB8ED227738, ped, driverSeat);
+            Vector3 pedpos = Function.Call<Vector3>((Hash)0x44A8FCB8ED227738, vehicle, driverSeat);
             pedpos.Y += _offsetY;
             pedpos.Z += _maxOffsetZ;
 
@@ -330,7 +331,7 @@ namespace ViewPointV
             CameraManager.cam = World.CreateCamera(pedpos, vehrot, minFOV);
             Function.Call((Hash)0x8C1DC7770C51DC8D, CameraManager.cam, false);
             CameraManager.cam.NearClip = 0.01f;
-            CameraManager.cam.FarClip = 0.01f;
+            CameraManager.cam.FarClip = 1000f;
 
             World.RenderingCamera = CameraManager.cam;
             isSet = true;
@@ -427,7 +428,7 @@ namespace ViewPointV
             float totalZGForce = currentDeltaSpeed.Z / gravityAcceleration;
             float gForceZ = SmootheGForceZ(totalZGForce);
             gForceZ = HelperFunctions.Lerp(gForceZ, totalZGForce, 1f - (float)Math.Pow(verticalSmoothingFactor, deltaTime));
-            gForceZ = HelperFunctions.Clamp(totalZGForce, -1f, 1f);
+            gForceZ = HelperFunctions.Clamp(gForceZ, -1f, 1f);
 
             //FOV
             if (fovToggle)

@@ -35,7 +35,7 @@ namespace ViewPointV
         /// Reload refreshes them each time the menu opens.
         /// </summary>
         public static NativeCheckboxItem radar = new NativeCheckboxItem("Toggle Radar", CameraManager.VehicleFirstPersonCameraSettings.GetValue<bool>("GLOBAL", "radar", true));
-        private static NativeCheckboxItem stabilization = new NativeCheckboxItem("Video Stabilization", "Eliminates excessive shake and movement by attaching the camera to player's core instead of it's head", CameraManager.HeadCameraSettings.GetValue<bool>("GLOBAL", "stabilizer", false));
+        private static NativeCheckboxItem stabilization = new NativeCheckboxItem("Video Stabilization", "Eliminates excessive shake and movement by attaching the camera to player's core instead of it's head", CameraManager.VehicleFirstPersonCameraSettings.GetValue<bool>("GLOBAL", "stabilizer", false));
         public static NativeCheckboxItem fovToggleBox = new NativeCheckboxItem("Dynamic FOV", CameraManager.VehicleFirstPersonCameraSettings.GetValue<bool>("GLOBAL", "dynamicFOV", true));
         public static NativeCheckboxItem overlay = new NativeCheckboxItem("Axon Bodycam Overlay", CameraManager.VehicleFirstPersonCameraSettings.GetValue<bool>("GLOBAL", "overlay", false));
         public static NativeCheckboxItem cameraEffect = new NativeCheckboxItem("Camera Effect", CameraManager.VehicleFirstPersonCameraSettings.GetValue<bool>("GLOBAL", "cameraEffect", false));
@@ -213,6 +213,7 @@ namespace ViewPointV
         private void IndividualRotationZ_ValueChanged(object sender, EventArgs e)
         {
             Vehicle veh = Game.Player.Character.CurrentVehicle;
+            if (veh == null) { return; }
 
             // Slider 40 shows as 0 and slider 55 shows as 15.
             individualRotationZ.Description = "Rotation Z: " + (individualRotationZ.Value - 40).ToString();
@@ -231,6 +232,7 @@ namespace ViewPointV
         private void IndividualOffsetZ_ValueChanged(object sender, EventArgs e)
         {
             Vehicle veh = Game.Player.Character.CurrentVehicle;
+            if (veh == null) { return; }
 
             individualOffsetZ.Description = "Offset Z: " + (individualOffsetZ.Value - 40).ToString();
             CameraManager.VehicleFirstPersonCameraSettings.SetValue(veh.DisplayName, "offsetZ", individualOffsetZ.Value);
@@ -241,6 +243,7 @@ namespace ViewPointV
         private void IndividualOffsetY_ValueChanged(object sender, EventArgs e)
         {
             Vehicle veh = Game.Player.Character.CurrentVehicle;
+            if (veh == null) { return; }
 
             // Offset Y is centred on 30, unlike Z and rotation, which are centred on 40.
             individualOffsetY.Description = "Offset Y: " + (individualOffsetY.Value - 30).ToString();
@@ -277,6 +280,7 @@ namespace ViewPointV
         private void IndividualGForceMult_ValueChanged(object sender, EventArgs e)
         {
             Vehicle veh = Game.Player.Character.CurrentVehicle;
+            if (veh == null) { return; }
 
             individualGForceMult.Description = "G-Force Sensitivity Multiplier: " + (individualGForceMult.Value / 10f).ToString();
             CameraManager.VehicleFirstPersonCameraSettings.SetValue(veh.DisplayName, "gForceMult", individualGForceMult.Value);

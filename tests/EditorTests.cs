@@ -69,6 +69,24 @@ namespace ViewPointV.Tests
             Game.Menu("Maximum FOV;left*10");
         }
 
+        [Theory]
+        [InlineData("inVehicleRacingCam", "VehicleChaseCam.ini", "Offset Y", "Offset Y", "offsetY = 31")]
+        [InlineData("inVehicleFP", "VehicleFirstPersonCamera.ini", "Offset Y", "Offset Y", "offsetY = 31")]
+        [InlineData("inVehicleDashCam", "DashCam.ini", "Offset X", "FOV", "maxFOV = 1")]
+        public void AVehicleEditorLeftOpenOnFootKeepsWorkingAndSavesItsGlobalSettings(string camera, string file, string vehicleItem, string globalItem, string saved)
+        {
+            OpenEditor(camera, true);
+            Game.Menu("SULTAN settings;accept");
+            Game.Run("onfoot", "run 3");
+            Game.Menu(vehicleItem + ";right");
+            Assert.Contains("SULTAN settings", Game.MenuTitle);
+
+            Game.Menu("cancel;Global settings;accept;" + globalItem + ";right");
+            Assert.Matches(@"\[GLOBAL\][^\[]*" + saved, Game.Ini(file));
+            Game.Menu("left");
+            Assert.Contains("Global settings", Game.MenuTitle);
+        }
+
         [Fact]
         public void DefaultGameReticleIsUsedWhenBothStabilizationsAreOff()
         {
