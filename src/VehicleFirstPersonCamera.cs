@@ -245,21 +245,21 @@ namespace ViewPointV
             {
                 if (vehicle.IsEngineStarting)
                 {
-                    Function.Call((Hash)0x6A25241C340D3822, CameraManager.cam, "GUNRUNNING_ENGINE_START_SHAKE", 0.6f);
+                    Function.Call(Hash.SHAKE_CAM, CameraManager.cam, "GUNRUNNING_ENGINE_START_SHAKE", 0.6f);
                     engineStopped = false;
                 }
             } else if (engineStopped == false)
             {
                 if(!vehicle.IsEngineStarting && !vehicle.IsEngineRunning)
                 {
-                    Function.Call((Hash)0x6A25241C340D3822, CameraManager.cam, "GUNRUNNING_ENGINE_STOP_SHAKE", 0.4f);
+                    Function.Call(Hash.SHAKE_CAM, CameraManager.cam, "GUNRUNNING_ENGINE_STOP_SHAKE", 0.4f);
                     engineStopped = true;
                 }
             }
 
-            Function.Call((Hash)0x469F2ECDEC046337, true);
-            Function.Call((Hash)0xA2767257A320FC82, CameraManager.cam, true);
-            Function.Call((Hash)0xFE99B66D079CF6BC, 0, 79, true);
+            Function.Call(Hash.SET_SCRIPTED_CAMERA_IS_FIRST_PERSON_THIS_FRAME, true);
+            Function.Call(Hash.SET_CAM_IS_INSIDE_VEHICLE, CameraManager.cam, true);
+            Function.Call(Hash.DISABLE_CONTROL_ACTION, 0, 79, true);
 
             if (overlay)
             {
@@ -268,11 +268,11 @@ namespace ViewPointV
 
             if (radar == true)
             {
-                Function.Call((Hash)0xA0EBB943C300E693, true);
+                Function.Call(Hash.DISPLAY_RADAR, true);
             }
             else if (radar == false)
             {
-                Function.Call((Hash)0xA0EBB943C300E693, false);
+                Function.Call(Hash.DISPLAY_RADAR, false);
             }
 
 
@@ -282,12 +282,12 @@ namespace ViewPointV
             }
             if (cameraEffect)
             {
-                Function.Call((Hash)0x2C933ABF17A1DF41, "helicamfirst");
-                Function.Call((Hash)0x82E7FFCD5B2326B3, 0.7f);
+                Function.Call(Hash.SET_TIMECYCLE_MODIFIER, "helicamfirst");
+                Function.Call(Hash.SET_TIMECYCLE_MODIFIER_STRENGTH, 0.7f);
             }
             else
             {
-                Function.Call((Hash)0x82E7FFCD5B2326B3, 0f);
+                Function.Call(Hash.SET_TIMECYCLE_MODIFIER_STRENGTH, 0f);
             }
 
             if (VehicleFirstPersonCamera.lookBack == true)
@@ -306,7 +306,7 @@ namespace ViewPointV
         {
             Ped ped = Game.Player.Character;
             Vehicle vehicle = ped.CurrentVehicle;
-            int driverSeat = Function.Call<int>((Hash)0xFB71170B7E76ACBA, vehicle, "seat_dside_f");
+            int driverSeat = Function.Call<int>(Hash.GET_ENTITY_BONE_INDEX_BY_NAME, vehicle, "seat_dside_f");
 
             // Load must run first, because the starting offsets and spawn position below read
             // _offsetY and _maxOffsetZ.
@@ -322,14 +322,14 @@ namespace ViewPointV
 
             GameplayCamera.RelativeHeading = 0;
             GameplayCamera.RelativePitch = 0;
-            Vector3 pedpos = Function.Call<Vector3>((Hash)0x44A8FCB8ED227738, vehicle, driverSeat);
+            Vector3 pedpos = Function.Call<Vector3>(Hash.GET_WORLD_POSITION_OF_ENTITY_BONE, vehicle, driverSeat);
             pedpos.Y += _offsetY;
             pedpos.Z += _maxOffsetZ;
 
-            Vector3 vehrot = Function.Call<Vector3>((Hash)0xCE6294A232D03786, vehicle, driverSeat);
+            Vector3 vehrot = Function.Call<Vector3>(Hash.GET_ENTITY_BONE_ROTATION, vehicle, driverSeat);
 
             CameraManager.cam = World.CreateCamera(pedpos, vehrot, minFOV);
-            Function.Call((Hash)0x8C1DC7770C51DC8D, CameraManager.cam, false);
+            Function.Call(Hash.SET_CAM_AFFECTS_AIMING, CameraManager.cam, false);
             CameraManager.cam.NearClip = 0.01f;
             CameraManager.cam.FarClip = 1000f;
 
@@ -345,7 +345,7 @@ namespace ViewPointV
         private static void UpdateLookBack(float deltaTime)
         {
             Vehicle vehicle = Game.Player.Character.CurrentVehicle;
-            int driverSeat = Function.Call<int>((Hash)0xFB71170B7E76ACBA, vehicle, "seat_dside_f");
+            int driverSeat = Function.Call<int>(Hash.GET_ENTITY_BONE_INDEX_BY_NAME, vehicle, "seat_dside_f");
 
             float rotY = 0f;
             float offX = 0.4f;
@@ -360,17 +360,17 @@ namespace ViewPointV
             VehicleFirstPersonCamera.offY = HelperFunctions.Lerp(VehicleFirstPersonCamera.offY, offY, 0.5f);
             VehicleFirstPersonCamera.rotZ = HelperFunctions.Lerp(VehicleFirstPersonCamera.rotZ, rotZ, 0.5f);
 
-            Function.Call((Hash)0x8DB3F12A02CAEF72, CameraManager.cam, vehicle, driverSeat, true, rotX, rotY, VehicleFirstPersonCamera.rotZ, VehicleFirstPersonCamera.offX, VehicleFirstPersonCamera.offY, VehicleFirstPersonCamera.offZ, true);
+            Function.Call(Hash.ATTACH_CAM_TO_VEHICLE_BONE, CameraManager.cam, vehicle, driverSeat, true, rotX, rotY, VehicleFirstPersonCamera.rotZ, VehicleFirstPersonCamera.offX, VehicleFirstPersonCamera.offY, VehicleFirstPersonCamera.offZ, true);
         }
 
         private static void UpdateDefaultCam(float deltaTime)
         {
             Ped ped = Game.Player.Character;
             Vehicle vehicle = ped.CurrentVehicle;
-            int driverSeat = Function.Call<int>((Hash)0xFB71170B7E76ACBA, vehicle, "seat_dside_f");
+            int driverSeat = Function.Call<int>(Hash.GET_ENTITY_BONE_INDEX_BY_NAME, vehicle, "seat_dside_f");
 
-            Function.Call((Hash)0x45F1DE9C34B93AE6, CameraManager.cam, true);
-            Function.Call((Hash)0x84FD40F56075E816, 0f);
+            Function.Call(Hash.SET_CAM_INHERIT_ROLL_VEHICLE, CameraManager.cam, true);
+            Function.Call(Hash.SET_CAR_HIGH_SPEED_BUMP_SEVERITY_MULTIPLIER, 0f);
 
             //Camera Settings
             if (ResetFreeLook())
@@ -389,7 +389,7 @@ namespace ViewPointV
             }
 
             //G force calculation
-            Vector3 velocityVector = Function.Call<Vector3>((Hash)0x9A8D700A51CB7B0D, vehicle, true);
+            Vector3 velocityVector = Function.Call<Vector3>(Hash.GET_ENTITY_SPEED_VECTOR, vehicle, true);
 
             Vector3 currentDeltaSpeed = (velocityVector - oldVelocityVector) / deltaTime;
             // On the first sample, the difference from the zero vector would read as a huge
@@ -556,7 +556,7 @@ namespace ViewPointV
 
             // A 50-frame average of seat rotation damps bumps. The buffer starts at zero, so the
             // first 49 frames are pulled toward zero.
-            Vector3 smoothedRotation = SmootheRotation(Function.Call<Vector3>((Hash)0xCE6294A232D03786, vehicle, driverSeat));
+            Vector3 smoothedRotation = SmootheRotation(Function.Call<Vector3>(Hash.GET_ENTITY_BONE_ROTATION, vehicle, driverSeat));
             rotX += GameplayCamera.RelativePitch + smoothedRotation.X;
             rotY += ped.Rotation.Y;
             rotZ += ped.Heading + GameplayCamera.RelativeHeading;
@@ -599,7 +599,7 @@ namespace ViewPointV
             {
                 bone = 31086;
             }
-            Function.Call((Hash)0x61A3DBA14AB7F411, CameraManager.cam, ped, bone, offX, offY, offZ, true);
+            Function.Call(Hash.ATTACH_CAM_TO_PED_BONE, CameraManager.cam, ped, bone, offX, offY, offZ, true);
             CameraManager.cam.Rotation = smoothedRotation;
         }
 
@@ -615,7 +615,7 @@ namespace ViewPointV
 
             if (cameraEffect)
             {
-                Function.Call((Hash)0x82E7FFCD5B2326B3, 0f);
+                Function.Call(Hash.SET_TIMECYCLE_MODIFIER_STRENGTH, 0f);
             }
 
             isSet = false;
@@ -720,8 +720,8 @@ namespace ViewPointV
         /// </summary>
         private static bool ResetFreeLook()
         {
-            float crosshairY = Function.Call<float>((Hash)0x11E65974A982637C, 0, 1);
-            float crosshairX = Function.Call<float>((Hash)0x11E65974A982637C, 0, 2);
+            float crosshairY = Function.Call<float>(Hash.GET_DISABLED_CONTROL_NORMAL, 0, 1);
+            float crosshairX = Function.Call<float>(Hash.GET_DISABLED_CONTROL_NORMAL, 0, 2);
             if (Math.Abs(crosshairY) > 0.0f || Math.Abs(crosshairX) > 0.0f)
             {
                 recenterTimer = 0;

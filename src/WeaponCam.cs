@@ -21,23 +21,23 @@ namespace ViewPointV
 
             if (cameraEffect)
             {
-                Function.Call((Hash)0x2C933ABF17A1DF41, "scanline_cam_cheap");
-                Function.Call((Hash)0x82E7FFCD5B2326B3, 1f);//SCANLINE_CAM_CHEAP
+                Function.Call(Hash.SET_TIMECYCLE_MODIFIER, "scanline_cam_cheap");
+                Function.Call(Hash.SET_TIMECYCLE_MODIFIER_STRENGTH, 1f);//SCANLINE_CAM_CHEAP
             }
             else
             {
-                Function.Call((Hash)0x82E7FFCD5B2326B3, 0f);//SCANLINE_CAM_CHEAP
+                Function.Call(Hash.SET_TIMECYCLE_MODIFIER_STRENGTH, 0f);//SCANLINE_CAM_CHEAP
             }
 
-            // The crosshair is hidden one frame at a time, so it returns by itself once aiming and
-            // reloading stop.
+            // The radar is hidden once aiming or reloading starts and stays hidden until Reset
+            // shows it again.
             if (ped.IsAiming || ped.IsReloading) // Do while aiming or reloading condition
             {
                 if (reticle)
                 {
                     DrawReticle();
                 }
-                Function.Call((Hash)0xA0EBB943C300E693, false);//HIDE CROSSHAIR
+                Function.Call(Hash.DISPLAY_RADAR, false);
             }
             
             // For unarmed or thrown weapons, the camera stays where it was last placed.
@@ -48,7 +48,7 @@ namespace ViewPointV
         }
         static Vector3 RayCast()
         {
-            var camPos = Function.Call<Vector3>((Hash)0x14D6F5678D8F1B37); // Positon
+            var camPos = Function.Call<Vector3>(Hash.GET_GAMEPLAY_CAM_COORD);
             var camRot = Function.Call<Vector3>(Hash.GET_GAMEPLAY_CAM_ROT); // Rotation
 
             // Degrees to radians (0.0174532924 = pi / 180): Z is heading and X is pitch.
@@ -99,7 +99,7 @@ namespace ViewPointV
             var textureName = "hits_dot";
 
             // Get texture dimensions
-            var textureDim = Function.Call<Vector3>((Hash)0x35736EE65BD00C11, dictionary, textureName);
+            var textureDim = Function.Call<Vector3>(Hash.GET_TEXTURE_RESOLUTION, dictionary, textureName);
             // Texture size as a fraction of the screen, scaled down by 5. A 32 px texture on a
             // 1920-wide screen gives 32 / 1920 / 5 ≈ 0.0033.
             float ratioX = textureDim.X / GTA.UI.Screen.Resolution.Width / 5.0f; // Horizontal resolution
@@ -109,13 +109,13 @@ namespace ViewPointV
             if (Function.Call<bool>(Hash.HAS_STREAMED_TEXTURE_DICT_LOADED, dictionary))
             {
                 // Draw the sprite
-                Function.Call((Hash)0xE7FFAE5EBF23D890, dictionary, textureName, rtx, rty, ratioX, ratioY, heading, col.R, col.G, col.B, col.A);
+                Function.Call(Hash.DRAW_SPRITE, dictionary, textureName, rtx, rty, ratioX, ratioY, heading, col.R, col.G, col.B, col.A);
             }
             else 
             {
                 // While the dictionary is still loading, no dot is drawn, and the request repeats
                 // each frame until it is ready.
-                Function.Call((Hash)0xDFA2EF8E04127DD5, dictionary, false); // Request dict             
+                Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, dictionary, false); // Request dict             
             }
         }
         public static void Set(Camera cam)
@@ -129,7 +129,7 @@ namespace ViewPointV
             // This assigns only the local parameter. The caller's variable is not updated, and the
             // new camera is reached through World.RenderingCamera, which Reset deletes.
             cam = World.CreateCamera(ped.Position, ped.Rotation, fieldofview);
-            Function.Call((Hash)0x8C1DC7770C51DC8D, cam, false);
+            Function.Call(Hash.SET_CAM_AFFECTS_AIMING, cam, false);
             cam.NearClip = 0.001f;
 
             isSet = true;
@@ -143,10 +143,10 @@ namespace ViewPointV
             // Scanline strength is set back to 0 only if the effect was on.
             if (cameraEffect)
             {
-                Function.Call((Hash)0x82E7FFCD5B2326B3, 0f);//SCANLINE_CAM_CHEAP
+                Function.Call(Hash.SET_TIMECYCLE_MODIFIER_STRENGTH, 0f);//SCANLINE_CAM_CHEAP
             }
             isSet = false;
-            Function.Call((Hash)0xA0EBB943C300E693, true);//Restore
+            Function.Call(Hash.DISPLAY_RADAR, true);//Restore
         }
 
         /// <summary>
@@ -163,16 +163,16 @@ namespace ViewPointV
         {
             // The main gun bone gives the camera its origin and direction on the weapon.
             Prop w = Game.Player.Character.Weapons.CurrentWeaponObject;
-            var int_2 = Function.Call<int>((Hash)0xFB71170B7E76ACBA, w, "Gun_Main_Bone");
+            var int_2 = Function.Call<int>(Hash.GET_ENTITY_BONE_INDEX_BY_NAME, w, "Gun_Main_Bone");
 
-            Function.Call((Hash)0x8C1DC7770C51DC8D, cam, false);
+            Function.Call(Hash.SET_CAM_AFFECTS_AIMING, cam, false);
             cam.NearClip = 0.001f;
 
-            Vector3 rot1 = Function.Call<Vector3>((Hash)0xCE6294A232D03786, w, int_2);
+            Vector3 rot1 = Function.Call<Vector3>(Hash.GET_ENTITY_BONE_ROTATION, w, int_2);
             // Swaps the bone rotation's X and Y (negating the new X) and turns heading by -90
             // degrees, so the camera looks along the gun barrel.
             Vector3 tRot = new Vector3(-rot1.Y, rot1.X, rot1.Z - 90);
-            Vector3 pos1 = Function.Call<Vector3>((Hash)0x44A8FCB8ED227738, w, int_2);
+            Vector3 pos1 = Function.Call<Vector3>(Hash.GET_WORLD_POSITION_OF_ENTITY_BONE, w, int_2);
 
             // Adjust the camera position for body
             pos1 += w.UpVector / 15f; // Lift the camera up
