@@ -755,21 +755,21 @@ namespace ViewPointV
 
 
             // Convert camera rotation to direction
-            float pitch = camRot.Z * 0.017453292f;
+            float heading = camRot.Z * 0.017453292f;
             // 0.017453292 is pi / 180, converting degrees to radians. Z is used as yaw and X as
             // pitch.
-            float y = camRot.X * 0.017453292f;
+            float pitch = camRot.X * 0.017453292f;
 
-            float x = (float)Math.Abs(Math.Cos(y));
+            float horizontalScale = (float)Math.Abs(Math.Cos(pitch));
 
 
 
             // For yaw 0 and pitch 0 this gives (0, 1, 0), meaning straight along +Y. Pitch 90
             // gives (0, 0, 1).
             Vector3 camDir = new Vector3(
-                (float)(Math.Sin(pitch) * x * -1f), // X direction
-                (float)(Math.Cos(pitch) * x),         // Y direction
-                (float)Math.Sin(y)              // Z direction
+                (float)(Math.Sin(heading) * horizontalScale * -1f), // X direction
+                (float)(Math.Cos(heading) * horizontalScale),         // Y direction
+                (float)Math.Sin(pitch)              // Z direction
             );
 
             camDir.Normalize();
@@ -819,9 +819,9 @@ namespace ViewPointV
 
 
 
-            string boneName = "srange_gen";
-            string dictName = "hits_dot";
-            Vector3 size = Function.Call<Vector3>(GTA.Native.Hash.GET_TEXTURE_RESOLUTION, boneName, dictName);
+            string textureDict = "srange_gen";
+            string textureName = "hits_dot";
+            Vector3 size = Function.Call<Vector3>(GTA.Native.Hash.GET_TEXTURE_RESOLUTION, textureDict, textureName);
             // Converts texture pixels to a screen fraction. For example, a 64-pixel texture on a
             // 1920-wide screen gives 0.033, then / 5 * 3 gives about 0.02.
             float width = size.X / Screen.Resolution.Width;
@@ -839,13 +839,13 @@ namespace ViewPointV
 
             // The sprite appears only on a frame after the dictionary has finished loading. Until
             // then it is requested every frame.
-            if (Function.Call<bool>(GTA.Native.Hash.HAS_STREAMED_TEXTURE_DICT_LOADED, boneName))
+            if (Function.Call<bool>(GTA.Native.Hash.HAS_STREAMED_TEXTURE_DICT_LOADED, textureDict))
             {
-                Function.Call(GTA.Native.Hash.DRAW_SPRITE, boneName, dictName, posX, posY, width, height, heading, col.R, col.G, col.B, col.A);
+                Function.Call(GTA.Native.Hash.DRAW_SPRITE, textureDict, textureName, posX, posY, width, height, heading, col.R, col.G, col.B, col.A);
             }
             else
             {
-                Function.Call(GTA.Native.Hash.REQUEST_STREAMED_TEXTURE_DICT, boneName, false);
+                Function.Call(GTA.Native.Hash.REQUEST_STREAMED_TEXTURE_DICT, textureDict, false);
             }
         }
         /// <summary>

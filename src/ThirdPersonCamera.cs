@@ -203,21 +203,21 @@ namespace ViewPointV
             Vector3 camPos = GameplayCamera.Position;
             Vector3 camRot = Function.Call<Vector3>(Hash.GET_GAMEPLAY_CAM_ROT);
             // 0.01745329 is π/180, converting degrees to radians; Z is heading and X is pitch.
-            float num1 = camRot.Z * 0.01745329f;
-            float num2 = camRot.X * 0.01745329f;
-            float num3 = Math.Abs((float)Math.Cos(num2));
+            float heading = camRot.Z * 0.01745329f;
+            float pitch = camRot.X * 0.01745329f;
+            float horizontalScale = Math.Abs((float)Math.Cos(pitch));
             // Heading 0 and pitch 0 give (0, 1, 0); pitch 90 gives (0, 0, 1), straight up, because
             // the horizontal part scales with cos(pitch).
-            Vector3 vector = new Vector3((float)Math.Sin(num1) * num3 * -1f, (float)Math.Cos(num1) * num3, (float)Math.Sin(num2));
+            Vector3 vector = new Vector3((float)Math.Sin(heading) * horizontalScale * -1f, (float)Math.Cos(heading) * horizontalScale, (float)Math.Sin(pitch));
             vector.Normalize();
-            float num = 1000f;
-            RaycastResult raycast = World.Raycast(camPos, camPos + vector * num, IntersectFlags.Everything, null);
+            float distance = 1000f;
+            RaycastResult raycast = World.Raycast(camPos, camPos + vector * distance, IntersectFlags.Everything, null);
             if (raycast.DidHit)
             {
                 return raycast.HitPosition;
             }
 
-            return camPos + vector * num;
+            return camPos + vector * distance;
         }
     }
 

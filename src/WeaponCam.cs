@@ -52,17 +52,17 @@ namespace ViewPointV
             var camRot = Function.Call<Vector3>(Hash.GET_GAMEPLAY_CAM_ROT); // Rotation
 
             // Degrees to radians (0.0174532924 = pi / 180): Z is heading and X is pitch.
-            float num1 = camRot.Z * 0.0174532924f;
-            float num2 = camRot.X * 0.0174532924f;
-            float num3 = (float)Math.Abs(Math.Cos(num2));
+            float heading = camRot.Z * 0.0174532924f;
+            float pitch = camRot.X * 0.0174532924f;
+            float horizontalScale = (float)Math.Abs(Math.Cos(pitch));
 
             // The unit direction from heading and pitch. At heading 0 and pitch 0 it is (0, 1, 0),
             // pointing along world +Y.
-            Vector3 vector1 = new Vector3((float)(-Math.Sin(num1) * num3), (float)(Math.Cos(num1) * num3), (float)Math.Sin(num2));
-            vector1.Normalize();
+            Vector3 direction = new Vector3((float)(-Math.Sin(heading) * horizontalScale), (float)(Math.Cos(heading) * horizontalScale), (float)Math.Sin(pitch));
+            direction.Normalize();
 
-            float num4 = 1000f; // distance
-            var rayHit = World.Raycast(camPos, camPos + (vector1 * num4), IntersectFlags.Everything);
+            float distance = 1000f;
+            var rayHit = World.Raycast(camPos, camPos + (direction * distance), IntersectFlags.Everything);
             if (rayHit.DidHit)
             {
                 return rayHit.HitPosition;
@@ -71,20 +71,20 @@ namespace ViewPointV
             {
                 // On a miss, the point 1000 units along the ray is used, so the dot is still
                 // drawn.
-                return camPos + (vector1 * num4);
+                return camPos + (direction * distance);
             }
         }
         static Vector2 World3DToScreen2D(Vector3 pos)
         {
             // Convert world 3D position to 2D screen position
-            OutputArgument _x = new OutputArgument();
-            OutputArgument _y = new OutputArgument();
+            OutputArgument outX = new OutputArgument();
+            OutputArgument outY = new OutputArgument();
 
-            Function.Call<bool>(Hash.GET_SCREEN_COORD_FROM_WORLD_COORD, pos.X, pos.Y, pos.Z, _x, _y);
+            Function.Call<bool>(Hash.GET_SCREEN_COORD_FROM_WORLD_COORD, pos.X, pos.Y, pos.Z, outX, outY);
 
             // Get results as float
-            float x = _x.GetResult<float>();
-            float y = _y.GetResult<float>();
+            float x = outX.GetResult<float>();
+            float y = outY.GetResult<float>();
 
             return new Vector2(x, y);
         }
@@ -163,28 +163,28 @@ namespace ViewPointV
         {
             // The main gun bone gives the camera its origin and direction on the weapon.
             Prop w = Game.Player.Character.Weapons.CurrentWeaponObject;
-            var int_2 = Function.Call<int>(Hash.GET_ENTITY_BONE_INDEX_BY_NAME, w, "Gun_Main_Bone");
+            var gunBone = Function.Call<int>(Hash.GET_ENTITY_BONE_INDEX_BY_NAME, w, "Gun_Main_Bone");
 
             Function.Call(Hash.SET_CAM_AFFECTS_AIMING, cam, false);
             cam.NearClip = 0.001f;
 
-            Vector3 rot1 = Function.Call<Vector3>(Hash.GET_ENTITY_BONE_ROTATION, w, int_2);
+            Vector3 boneRotation = Function.Call<Vector3>(Hash.GET_ENTITY_BONE_ROTATION, w, gunBone);
             // Swaps the bone rotation's X and Y (negating the new X) and turns heading by -90
             // degrees, so the camera looks along the gun barrel.
-            Vector3 tRot = new Vector3(-rot1.Y, rot1.X, rot1.Z - 90);
-            Vector3 pos1 = Function.Call<Vector3>(Hash.GET_WORLD_POSITION_OF_ENTITY_BONE, w, int_2);
+            Vector3 tRot = new Vector3(-boneRotation.Y, boneRotation.X, boneRotation.Z - 90);
+            Vector3 bonePosition = Function.Call<Vector3>(Hash.GET_WORLD_POSITION_OF_ENTITY_BONE, w, gunBone);
 
             // Adjust the camera position for body
-            pos1 += w.UpVector / 15f; // Lift the camera up
-            pos1 -= w.ForwardVector / 15f; // Move the camera backward
+            bonePosition += w.UpVector / 15f; // Lift the camera up
+            bonePosition -= w.ForwardVector / 15f; // Move the camera backward
 
             // Define the lerp speed (adjust this value as needed)
             float lerpSpeed = 1f;
 
             // Interpolate position
-            lerpedPosition.X = Lerp(lerpedPosition.X, pos1.X, lerpSpeed);
-            lerpedPosition.Y = Lerp(lerpedPosition.Y, pos1.Y, lerpSpeed);
-            lerpedPosition.Z = Lerp(lerpedPosition.Z, pos1.Z, lerpSpeed);
+            lerpedPosition.X = Lerp(lerpedPosition.X, bonePosition.X, lerpSpeed);
+            lerpedPosition.Y = Lerp(lerpedPosition.Y, bonePosition.Y, lerpSpeed);
+            lerpedPosition.Z = Lerp(lerpedPosition.Z, bonePosition.Z, lerpSpeed);
 
             // Interpolate rotation
             lerpedRotation.X = LerpAngle(lerpedRotation.X, tRot.X, lerpSpeed);
