@@ -25,11 +25,11 @@ namespace ViewPointV
 
         private static float offX = 0f;
 
-        private static float offY = 0.6f;
+        private static float baseOffY = 0.6f;
 
         private static float offZ = 0f;
 
-        private static float _offY = 0f;
+        private static float offY = 0f;
 
         private static string overlayText;
 
@@ -73,9 +73,9 @@ namespace ViewPointV
             }
 
             var attachment = Function.Call<int>(Hash.GET_ENTITY_BONE_INDEX_BY_NAME, playerVehicle, "interiorlight");
-            // Attaches with the offset from Load; _offY, not offY, already includes the 0.6
+            // Attaches with the offset from Load; offY already includes baseOffY, the 0.6
             // forward base. Re-attaching every frame makes slider changes visible at once.
-            Function.Call(Hash.ATTACH_CAM_TO_VEHICLE_BONE, cam, playerVehicle, attachment, true, 0f, 0f, 0f, offX, _offY,
+            Function.Call(Hash.ATTACH_CAM_TO_VEHICLE_BONE, cam, playerVehicle, attachment, true, 0f, 0f, 0f, offX, offY,
                 offZ, true);
         }
 
@@ -129,7 +129,7 @@ namespace ViewPointV
             offX = (CameraManager.DashCamSettings.GetValue(vehicleName, "offsetX", 40) - 40) / 35f;
             // Y slider 0..60 centred at 30, then shifted by the 0.6 base: slider 30 gives 0.6,
             // slider 65 would give 1.6.
-            _offY = (CameraManager.DashCamSettings.GetValue(vehicleName, "offsetY", 30) + -30) / 35f + offY;
+            offY = (CameraManager.DashCamSettings.GetValue(vehicleName, "offsetY", 30) + -30) / 35f + baseOffY;
             offZ = (CameraManager.DashCamSettings.GetValue(vehicleName, "offsetZ", 40) - 40) / 35f;
         }
     }

@@ -109,13 +109,13 @@ namespace ViewPointV
             Ped player = Game.Player.Character;
             Load();
             int adaptedFOV = 60 + fov;
-            float xRot = 90f;
+            float yRot = 90f;
             float offX = 0.2f;
             float offY = -0.05f;
             float offZ = 0.08f;
 
             cam = World.CreateCamera(player.Position, player.Rotation, adaptedFOV);
-            Function.Call(Hash.HARD_ATTACH_CAM_TO_PED_BONE, cam, player, 31086, 90.0f, xRot, 90.0f, offX, offY, offZ, true);
+            Function.Call(Hash.HARD_ATTACH_CAM_TO_PED_BONE, cam, player, 31086, 90.0f, yRot, 90.0f, offX, offY, offZ, true);
             Function.Call(Hash.SET_CAM_AFFECTS_AIMING, cam, false);
             cam.NearClip = 0.001f;
             isSet = true;        

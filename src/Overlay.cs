@@ -73,13 +73,13 @@ namespace ViewPointV
             float aspectRatio = screenWidth / screenHeight;
             // Offsets are subtracted, so a larger X offset moves the text left; with no offset it
             // starts at 1280 - 320 = 960.
-            float spriteX = screenWidth - (screenWidth / 4f) - offsetX1;
-            float spriteY = 10 + offsetY1;
+            float textX = screenWidth - (screenWidth / 4f) - offsetX1;
+            float textY = 10 + offsetY1;
 
             // With no offset the logo sits at 1280 - 1280/23, about 1224.3, so raising offsetX2
             // also moves it left.
-            float textureX = screenWidth - (screenWidth / 23f) - offsetX2;
-            float textureY = 15 + offsetY2;
+            float logoX = screenWidth - (screenWidth / 23f) - offsetX2;
+            float logoY = 15 + offsetY2;
 
             // Adjust the size of the sprite based on the aspect ratio
             float spriteSize = logoSize * aspectRatio;
@@ -87,16 +87,16 @@ namespace ViewPointV
             // The size is square, so the logo is drawn at logoSize times 16/9; the default 24
             // gives about 42.7 on each side.
             SizeF spriteSizeF = new SizeF(spriteSize, spriteSize);
-            PointF spritePosition = new PointF(spriteX, spriteY);
-            PointF texturePosition = new PointF(textureX, textureY);
+            PointF textPosition = new PointF(textX, textY);
+            PointF logoPosition = new PointF(logoX, logoY);
 
             // The time is local time with a literal "Z" appended, and the custom text goes on a
             // second line under it.
-            TextElement textElement = new TextElement(DateTime.Now.ToString("yyyy'-'MM'-'dd' T'HH':'mm':'ss") + "Z" + "\n" + customText , spritePosition, textSize, Color.WhiteSmoke, (GTA.UI.Font)3, Alignment.Left);
+            TextElement textElement = new TextElement(DateTime.Now.ToString("yyyy'-'MM'-'dd' T'HH':'mm':'ss") + "Z" + "\n" + customText , textPosition, textSize, Color.WhiteSmoke, (GTA.UI.Font)3, Alignment.Left);
             textElement.Enabled = true;
             textElement.Draw();
 
-            CustomSprite sprite = new CustomSprite(texturePath, spriteSizeF, texturePosition);
+            CustomSprite sprite = new CustomSprite(texturePath, spriteSizeF, logoPosition);
             sprite.Enabled = true;
             sprite.Draw();
         }

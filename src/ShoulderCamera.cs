@@ -23,12 +23,12 @@ namespace ViewPointV
 
         static int fov = 0;
 
-        const float x = 0.2f;
-        const float y = 0.0f;
-        const float z = 0.1f;
-        static float _x = 0.0f;
-        static float _y = 0.0f;
-        static float _z = 0.0f;
+        const float baseOffX = 0.2f;
+        const float baseOffY = 0.0f;
+        const float baseOffZ = 0.1f;
+        static float boneOffX = 0.0f;
+        static float boneOffY = 0.0f;
+        static float boneOffZ = 0.0f;
 
         static float lerpedGPCameraPitch;
         static float lerpedGPCameraHeading;
@@ -43,7 +43,7 @@ namespace ViewPointV
             if (stabilization)
             {
                 //Attach the camera to player's neck
-                Function.Call(Hash.ATTACH_CAM_TO_PED_BONE, cam, player, 39317, _x, _y, _z, true);
+                Function.Call(Hash.ATTACH_CAM_TO_PED_BONE, cam, player, 39317, boneOffX, boneOffY, boneOffZ, true);
 
                 float currentPitch = GameplayCamera.Rotation.X;
                 // Adding 360 before the modulo keeps a negative heading in the 0 to 360 range, so
@@ -66,7 +66,7 @@ namespace ViewPointV
             else
             {
                 //Attach the camera to player's right clavicle (bonetag 10706)
-                Function.Call(Hash.ATTACH_CAM_TO_PED_BONE_2, cam, player, 10706, 0.0, 0.0, 30f, _x, _y, _z, true);
+                Function.Call(Hash.ATTACH_CAM_TO_PED_BONE_2, cam, player, 10706, 0.0, 0.0, 30f, boneOffX, boneOffY, boneOffZ, true);
             }
 
             if (cameraEffect)
@@ -165,9 +165,9 @@ namespace ViewPointV
             float offY = (CameraManager.ShoulderCameraSettings.GetValue<int>("SETTINGS", "offY", 10) - 10) / 50.0f;
             float offZ = (CameraManager.ShoulderCameraSettings.GetValue<int>("SETTINGS", "offZ", 10) - 10) / 50.0f;
 
-            _x = x + offX;
-            _y = y + offY;
-            _z = z + offZ;
+            boneOffX = baseOffX + offX;
+            boneOffY = baseOffY + offY;
+            boneOffZ = baseOffZ + offZ;
         }
     }
 }

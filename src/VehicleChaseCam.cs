@@ -158,14 +158,14 @@ namespace ViewPointV
             string vehicle = veh.DisplayName;
 
 
-            Vector3 dimesion1 = veh.Model.Dimensions.Item2;
-            Vector3 dimesion2 = veh.Model.Dimensions.Item1;
+            Vector3 maxCorner = veh.Model.Dimensions.Item2;
+            Vector3 minCorner = veh.Model.Dimensions.Item1;
             // Model dimensions are the min and max corners, so dividing the extent by 2 gives a
             // half-size. For example, a car 4.6 long gives sizeY 2.3, which pushes the camera back
             // past the rear bumper.
-            sizeX = (dimesion1.X - dimesion2.X) / vehicleDimensionsMultiplier;
-            sizeY = (dimesion1.Y - dimesion2.Y) / vehicleDimensionsMultiplier;
-            sizeZ = (dimesion1.Z - dimesion2.Z) / vehicleDimensionsMultiplier;
+            sizeX = (maxCorner.X - minCorner.X) / vehicleDimensionsMultiplier;
+            sizeY = (maxCorner.Y - minCorner.Y) / vehicleDimensionsMultiplier;
+            sizeZ = (maxCorner.Z - minCorner.Z) / vehicleDimensionsMultiplier;
 
             invertX = CameraManager.VehicleChaseCamSettings.GetValue<bool>("GLOBAL", "invertX", false);
 
@@ -179,26 +179,26 @@ namespace ViewPointV
             // The offsetY setting is centred on 30, where it adds nothing. Each step away from 30
             // moves the camera 1/0.9 ≈ 1.11 along Y, and the global and per-vehicle values add
             // together. For example, 39 gives (39-30)/0.9 = 10.
-            float globalOffX = CameraManager.VehicleChaseCamSettings.GetValue<int>("GLOBAL", "offsetY", 30);
-            float localOffX = CameraManager.VehicleChaseCamSettings.GetValue<int>(vehicle, "offsetY", 30);
-            globalOffX -= 30;
-            localOffX -= 30;
-            globalOffX /= 0.9f;
-            localOffX /= 0.9f;
+            float globalOffY = CameraManager.VehicleChaseCamSettings.GetValue<int>("GLOBAL", "offsetY", 30);
+            float localOffY = CameraManager.VehicleChaseCamSettings.GetValue<int>(vehicle, "offsetY", 30);
+            globalOffY -= 30;
+            localOffY -= 30;
+            globalOffY /= 0.9f;
+            localOffY /= 0.9f;
             // All three Y offsets are negative, which puts them behind the vehicle. _maxOffsetY is
             // the farthest back, so it is the most negative, and _minOffsetY is the nearest.
-            _offsetY = -sizeY + (vehFollowCamOffsetY + globalOffX + localOffX);
-            _maxOffsetY = -sizeY + (maxOffsetY + globalOffX + localOffX);
-            _minOffsetY = -sizeY + (minOffsetY + globalOffX + localOffX);
+            _offsetY = -sizeY + (vehFollowCamOffsetY + globalOffY + localOffY);
+            _maxOffsetY = -sizeY + (maxOffsetY + globalOffY + localOffY);
+            _minOffsetY = -sizeY + (minOffsetY + globalOffY + localOffY);
 
             // The offsetZ setting is centred on 40 and scaled by 1/0.9, then by a further 1/10.
             // For example, 49 raises the height by 1.0.
-            float globalOffY = CameraManager.VehicleChaseCamSettings.GetValue<int>("GLOBAL", "offsetZ", 40);
-            float localOffY = CameraManager.VehicleChaseCamSettings.GetValue<int>(vehicle, "offsetZ", 40);
-            globalOffY -= 40; localOffY -= 40;
-            globalOffY /= 0.9f; localOffY /= 0.9f;
-            _minOffsetZ = sizeZ + minOffsetZ + (globalOffY + localOffY) / 10;
-            _maxOffsetZ = sizeZ + maxOffsetZ + (globalOffY + localOffY) / 10;
+            float globalOffZ = CameraManager.VehicleChaseCamSettings.GetValue<int>("GLOBAL", "offsetZ", 40);
+            float localOffZ = CameraManager.VehicleChaseCamSettings.GetValue<int>(vehicle, "offsetZ", 40);
+            globalOffZ -= 40; localOffZ -= 40;
+            globalOffZ /= 0.9f; localOffZ /= 0.9f;
+            _minOffsetZ = sizeZ + minOffsetZ + (globalOffZ + localOffZ) / 10;
+            _maxOffsetZ = sizeZ + maxOffsetZ + (globalOffZ + localOffZ) / 10;
 
             float globalMaxRotZ = CameraManager.VehicleChaseCamSettings.GetValue<int>("GLOBAL", "maxRotationZ", 40);
             float localMaxRotZ = CameraManager.VehicleChaseCamSettings.GetValue<int>(vehicle, "maxRotationZ", 40);
@@ -370,7 +370,7 @@ namespace ViewPointV
             Function.Call(Hash.INVALIDATE_VEHICLE_IDLE_CAM, player);
 
             // Smoothe Rotation
-            float yawAngle = 0;
+            float rollAngle = 0;
 
             // The speed vector is relative to the vehicle, so X is lateral, Y is longitudinal and
             // Z is vertical to the body.
@@ -509,7 +509,7 @@ namespace ViewPointV
             rotZ = -offX * (_maxRotationZ / _maxOffsetX);
 
             // Calculate Rotation Y (camera angle)
-            yawAngle = -offX * (maxRotationY / _maxOffsetX);
+            rollAngle = -offX * (maxRotationY / _maxOffsetX);
 
             // Y
             float invertedTargetGForceY = targetGForceY;
@@ -570,19 +570,19 @@ namespace ViewPointV
 
             float minMaxOy = _maxOffsetY - _minOffsetY;
             // Maps offY linearly onto pitch: at _minOffsetY the pitch is -15 degrees, and it grows
-            // as the camera drops back. The clamp at line 507 keeps the pitch within -15..0.
+            // as the camera drops back. The clamp below keeps the pitch within -15..0.
             rotX = minRotationXBraking + (offY - _minOffsetY) * ((1 - minRotationXBraking) / minMaxOy);
             // A 50-frame average of the seat bone's rotation dampens bumps and body roll before
             // they reach the camera.
             Vector3 angleVector = SmootheRotation(Function.Call<Vector3>(Hash.GET_ENTITY_BONE_ROTATION, veh, bone));
             rotX += angleVector.X;
-            yawAngle += angleVector.Y;
+            rollAngle += angleVector.Y;
             // Adding the ped heading turns the relative yaw offset into a world heading.
             rotZ += player.Heading;
 
             rotX = HelperFunctions.Clamp(rotX, minRotationXBraking, maxRotationX);
 
-            Vector3 currentRotation = new Vector3(rotX, yawAngle, rotZ);
+            Vector3 currentRotation = new Vector3(rotX, rollAngle, rotZ);
             // Each axis moves halfway toward its target per frame. LerpAngle handles the
             // wrap-around at 360.
             float lerpTimeAngle = 0.5f;

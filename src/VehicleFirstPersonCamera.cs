@@ -407,7 +407,7 @@ namespace ViewPointV
             currentDeltaSpeed.X = SmootheLateralAcceleration(currentDeltaSpeed.X);
             currentDeltaSpeed.Z = SmootheVerticalAcceleration(currentDeltaSpeed.Z);
             float gravityAcceleration = 9.81f;
-            float verticalGForce = currentDeltaSpeed.Y / gravityAcceleration;
+            float longitudinalGForce = currentDeltaSpeed.Y / gravityAcceleration;
 
             //gforce smoother
             float longitudinalSmoothingFactor = 0.1f;
@@ -416,18 +416,18 @@ namespace ViewPointV
 
 
             //stabilization mods by GForce
-            float gForceY = SmootheGForceY(verticalGForce);
+            float gForceY = SmootheGForceY(longitudinalGForce);
             // Frame-rate independent blend. At deltaTime 0.016, the factor is 1 - 0.1^0.016 ≈
             // 0.036.
-            gForceY = HelperFunctions.Lerp(gForceY, verticalGForce, 1f - (float)Math.Pow(longitudinalSmoothingFactor, deltaTime));
+            gForceY = HelperFunctions.Lerp(gForceY, longitudinalGForce, 1f - (float)Math.Pow(longitudinalSmoothingFactor, deltaTime));
             gForceY = HelperFunctions.Clamp(gForceY, -1f, 1f);
 
-            float horizontalGForce = currentDeltaSpeed.X / gravityAcceleration;
-            float gForceX = HelperFunctions.Clamp(HelperFunctions.Lerp(SmootheGForceX(horizontalGForce), horizontalGForce, 1f - (float)Math.Pow(lateralSmoothingFactor, deltaTime)), -1f, 1f);
+            float lateralGForce = currentDeltaSpeed.X / gravityAcceleration;
+            float gForceX = HelperFunctions.Clamp(HelperFunctions.Lerp(SmootheGForceX(lateralGForce), lateralGForce, 1f - (float)Math.Pow(lateralSmoothingFactor, deltaTime)), -1f, 1f);
 
-            float totalZGForce = currentDeltaSpeed.Z / gravityAcceleration;
-            float gForceZ = SmootheGForceZ(totalZGForce);
-            gForceZ = HelperFunctions.Lerp(gForceZ, totalZGForce, 1f - (float)Math.Pow(verticalSmoothingFactor, deltaTime));
+            float verticalGForce = currentDeltaSpeed.Z / gravityAcceleration;
+            float gForceZ = SmootheGForceZ(verticalGForce);
+            gForceZ = HelperFunctions.Lerp(gForceZ, verticalGForce, 1f - (float)Math.Pow(verticalSmoothingFactor, deltaTime));
             gForceZ = HelperFunctions.Clamp(gForceZ, -1f, 1f);
 
             //FOV
@@ -443,7 +443,7 @@ namespace ViewPointV
 
                 // Forward acceleration of 1 g adds up to 3 degrees on top of the speed-based FOV.
                 // The clamp below still caps the result at _maxFOV.
-                float fovChange = HelperFunctions.Remap(verticalGForce, minAcceleration, maxAcceleration, speedMinFOVMultiplier, speedMaxFOVMultiplier);
+                float fovChange = HelperFunctions.Remap(longitudinalGForce, minAcceleration, maxAcceleration, speedMinFOVMultiplier, speedMaxFOVMultiplier);
                 targetFOV += fovChange;
 
                 currentFOV = HelperFunctions.Lerp(currentFOV, targetFOV, deltaTime * FOVTransitionSpeed);
@@ -497,11 +497,11 @@ namespace ViewPointV
             float rotY = -offX * (maxRotationY / _maxOffsetX);
 
             //Y offset calculation
-            float gAcceleration = 2.0f;
+            float emphasisPower = 2.0f;
             // Only acceleration is squared, so 0.5 g becomes 0.25 and small pushes barely move the
             // seat. Braking (negative values) stays linear.
             if (gForceY > 0)
-                gForceY = (float)Math.Pow(gForceY, gAcceleration);
+                gForceY = (float)Math.Pow(gForceY, emphasisPower);
 
             float offsetY = _offsetY + (gForceY * (_maxOffsetY - _minOffsetY));
             // _maxOffsetY is more negative than _minOffsetY (with defaults, -0.16 vs -0.05), so it
@@ -564,12 +564,12 @@ namespace ViewPointV
 
             // Each frame moves 10% of the way to the target rotation. LerpAngle is used so the
             // heading can cross the 0/360 wrap.
-            float c = 0.1f;
+            float lerpFactor = 0.1f;
             Attach(new Vector3
             (
-                HelperFunctions.LerpAngle(CameraManager.cam.Rotation.X, rot.X, c),
-                HelperFunctions.LerpAngle(CameraManager.cam.Rotation.Y, rot.Y, c),
-                HelperFunctions.LerpAngle(CameraManager.cam.Rotation.Z, rot.Z, c)
+                HelperFunctions.LerpAngle(CameraManager.cam.Rotation.X, rot.X, lerpFactor),
+                HelperFunctions.LerpAngle(CameraManager.cam.Rotation.Y, rot.Y, lerpFactor),
+                HelperFunctions.LerpAngle(CameraManager.cam.Rotation.Z, rot.Z, lerpFactor)
             ));
 
             if (frameSkipCounter > 5)
