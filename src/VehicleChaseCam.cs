@@ -66,43 +66,43 @@ namespace ViewPointV
 
 
         // Buffer for storing past speed differentials along X axis 
-        private static int bufferSize = 5; // Adjust the buffer size as needed
-        private static float[] speedBufferX = new float[bufferSize];
-        private static int bufferIndex = 0;
+        private static int speedBufferSizeX = 5; // Adjust the buffer size as needed
+        private static float[] speedBufferX = new float[speedBufferSizeX];
+        private static int speedBufferIndexX = 0;
         // Buffer for storing past speed differentials along Y axis
-        private static int bufferSize3 = 5; // Adjust the buffer size as needed
-        private static float[] speedBufferY = new float[bufferSize3];
-        private static int bufferIndex3 = 0;
+        private static int speedBufferSizeY = 5; // Adjust the buffer size as needed
+        private static float[] speedBufferY = new float[speedBufferSizeY];
+        private static int speedBufferIndexY = 0;
         // Buffer for storing past speed differentials along Z axis
-        private static int bufferSize5 = 5; // Adjust the buffer size as needed
-        private static float[] speedBufferZ = new float[bufferSize5];
-        private static int bufferIndex5 = 0;
+        private static int speedBufferSizeZ = 5; // Adjust the buffer size as needed
+        private static float[] speedBufferZ = new float[speedBufferSizeZ];
+        private static int speedBufferIndexZ = 0;
 
         // Buffer for storing past gforces for X getLatGForce
-        private static int bufferSize1 = 20;
-        private static float[] GForceBufferX = new float[bufferSize1];
-        private static int bufferIndex1 = 0;
+        private static int GForceBufferSizeX = 20;
+        private static float[] GForceBufferX = new float[GForceBufferSizeX];
+        private static int GForceBufferIndexX = 0;
 
         // Buffer for storing past gforces for Y getLongGForce
-        private static int bufferSize2 = 20;
-        private static float[] GForceBufferY = new float[bufferSize2];
-        private static int bufferIndex2 = 0;
+        private static int GForceBufferSizeY = 20;
+        private static float[] GForceBufferY = new float[GForceBufferSizeY];
+        private static int GForceBufferIndexY = 0;
 
         // Buffer for storing past gforces for Z getVertGForce
-        private static int bufferSize4 = 20;
-        private static float[] GForceBufferZ = new float[bufferSize4];
-        private static int bufferIndex4 = 0;
+        private static int GForceBufferSizeZ = 20;
+        private static float[] GForceBufferZ = new float[GForceBufferSizeZ];
+        private static int GForceBufferIndexZ = 0;
 
         private static float vehicleDimensionsMultiplier = 2.0f; // RegularCar
 
         // Angle of steering wheel
-        private static int bufferSize6 = 50; // angleBuffer
-        private static float[] steeringBuffer = new float[bufferSize6];
-        private static int bufferIndex6 = 0;
+        private static int steeringBufferSize = 50; // angleBuffer
+        private static float[] steeringBuffer = new float[steeringBufferSize];
+        private static int steeringBufferIndex = 0;
 
-        private static int bufferSize7 = 50; // angleBuffer
-        private static Vector3[] rotationBuffer = new Vector3[bufferSize7];
-        private static int bufferIndex7 = 0;
+        private static int rotationBufferSize = 50; // angleBuffer
+        private static Vector3[] rotationBuffer = new Vector3[rotationBufferSize];
+        private static int rotationBufferIndex = 0;
 
         private static float minFOV = 60f;
         private static float currentFOV = 60f;
@@ -620,16 +620,16 @@ namespace ViewPointV
         /// </summary>
         private static Vector3 SmootheRotation(Vector3 currentRotation)
         {
-            rotationBuffer[bufferIndex7] = currentRotation;
-            bufferIndex7 = (bufferIndex7 + 1) % bufferSize7;
+            rotationBuffer[rotationBufferIndex] = currentRotation;
+            rotationBufferIndex = (rotationBufferIndex + 1) % rotationBufferSize;
 
             Vector3 sumRotation = Vector3.Zero;
-            for (int i = 0; i < bufferSize7; i++)
+            for (int i = 0; i < rotationBufferSize; i++)
             {
                 sumRotation += rotationBuffer[i];
             }
 
-            sumRotation /= bufferSize7;
+            sumRotation /= rotationBufferSize;
             return sumRotation;
         }
 
@@ -640,85 +640,85 @@ namespace ViewPointV
             if (Math.Abs(deltaSpeedX) < 0.01f) { deltaSpeedX = 0; }
             // Store the current speed differential in the buffer
             
-            speedBufferX[bufferIndex] = deltaSpeedX;
+            speedBufferX[speedBufferIndexX] = deltaSpeedX;
             // Wraps the index to keep the ring at its fixed size. The average always divides by
             // the full size, including slots never written.
-            bufferIndex = (bufferIndex + 1) % bufferSize;
+            speedBufferIndexX = (speedBufferIndexX + 1) % speedBufferSizeX;
 
             // Calculate the average speed differential over the buffer
             float sumSpeed = 0f;
-            for (int i = 0; i < bufferSize; i++)
+            for (int i = 0; i < speedBufferSizeX; i++)
             {
                 sumSpeed += speedBufferX[i];
             }
 
-            sumSpeed /= bufferSize;
+            sumSpeed /= speedBufferSizeX;
             return sumSpeed;
         }
         private static float SmootheLongitudinalAcceleration(float deltaSpeedY)
         {
 
             // Store the current speed differential in the buffer
-            speedBufferY[bufferIndex3] = deltaSpeedY;
-            bufferIndex3 = (bufferIndex3 + 1) % bufferSize3;
+            speedBufferY[speedBufferIndexY] = deltaSpeedY;
+            speedBufferIndexY = (speedBufferIndexY + 1) % speedBufferSizeY;
 
             // Calculate the average speed differential over the buffer
             float sumSpeed = 0f;
-            for (int i = 0; i < bufferSize3; i++)
+            for (int i = 0; i < speedBufferSizeY; i++)
             {
                 sumSpeed += speedBufferY[i];
             }
 
-            sumSpeed /= bufferSize3;
+            sumSpeed /= speedBufferSizeY;
             return sumSpeed;
         }
         private static float SmootheVerticalAcceleration(float deltaSpeedZ)
         {
 
             // Store the current speed differential in the buffer
-            speedBufferZ[bufferIndex5] = deltaSpeedZ;
-            bufferIndex5 = (bufferIndex5 + 1) % bufferSize5;
+            speedBufferZ[speedBufferIndexZ] = deltaSpeedZ;
+            speedBufferIndexZ = (speedBufferIndexZ + 1) % speedBufferSizeZ;
 
             // Calculate the average speed differential over the buffer
             float sumSpeed = 0f;
-            for (int i = 0; i < bufferSize5; i++)
+            for (int i = 0; i < speedBufferSizeZ; i++)
             {
                 sumSpeed += speedBufferZ[i];
             }
 
-            sumSpeed /= bufferSize5;
+            sumSpeed /= speedBufferSizeZ;
             return sumSpeed;
         }
         private static float SmootheGForceX(float currentGForce)
         {
 
             // Store the current gforce in the buffer
-            GForceBufferX[bufferIndex1] = currentGForce;
-            bufferIndex1 = (bufferIndex1 + 1) % bufferSize1;
+            GForceBufferX[GForceBufferIndexX] = currentGForce;
+            GForceBufferIndexX = (GForceBufferIndexX + 1) % GForceBufferSizeX;
 
             // Calculate the average speed differential over the buffer
             float sumGForce = 0f;
-            for (int i = 0; i < bufferSize1; i++)
+            for (int i = 0; i < GForceBufferSizeX; i++)
             {
                 sumGForce += GForceBufferX[i];
             }
-            sumGForce /= bufferSize1;
+            sumGForce /= GForceBufferSizeX;
             return sumGForce;
         }
         private static float SmootheGForceY(float currentGForce)
         {
 
             // Store the current gforce in the buffer
-            GForceBufferY[bufferIndex2] = currentGForce;
-            bufferIndex2 = (bufferIndex2 + 1) % bufferSize2;
+            GForceBufferY[GForceBufferIndexY] = currentGForce;
+            GForceBufferIndexY = (GForceBufferIndexY + 1) % GForceBufferSizeY;
 
             // Calculate the average speed differential over the buffer
             float sumGForce = 0f;
-            for (int i = 0; i < bufferSize2; i++)
+            for (int i = 0; i < GForceBufferSizeY; i++)
             {
                 sumGForce += GForceBufferY[i];
             }
-            sumGForce /= bufferSize2;
+            sumGForce /= GForceBufferSizeY;
             return sumGForce;
         }
 
@@ -726,33 +726,33 @@ namespace ViewPointV
         {
 
             // Store the current gforce in the buffer
-            GForceBufferZ[bufferIndex4] = currentGForce;
-            bufferIndex4 = (bufferIndex4 + 1) % bufferSize4;
+            GForceBufferZ[GForceBufferIndexZ] = currentGForce;
+            GForceBufferIndexZ = (GForceBufferIndexZ + 1) % GForceBufferSizeZ;
 
             // Calculate the average speed differential over the buffer
             float sumGForce = 0f;
-            for (int i = 0; i < bufferSize4; i++)
+            for (int i = 0; i < GForceBufferSizeZ; i++)
             {
                 sumGForce += GForceBufferZ[i];
             }
-            sumGForce /= bufferSize4;
+            sumGForce /= GForceBufferSizeZ;
             return sumGForce;
         }
 
         private static float SmootheDeltaSteeringAngle(float currentDeltaAngle)
         {
             // Store the current angle in the buffer
-            steeringBuffer[bufferIndex6] = currentDeltaAngle;
-            bufferIndex6 = (bufferIndex6 + 1) % bufferSize6;
+            steeringBuffer[steeringBufferIndex] = currentDeltaAngle;
+            steeringBufferIndex = (steeringBufferIndex + 1) % steeringBufferSize;
 
             // Calculate the average angle over the buffer
             float sumAngle = 0f;
-            for (int i = 0; i < bufferSize6; i++)
+            for (int i = 0; i < steeringBufferSize; i++)
             {
                 sumAngle += steeringBuffer[i];
             }
 
-            sumAngle /= bufferSize6;
+            sumAngle /= steeringBufferSize;
             return sumAngle;
         }
 

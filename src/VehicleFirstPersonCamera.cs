@@ -57,41 +57,41 @@ namespace ViewPointV
         // Buffer for smooth speed
 
         // X moving average array
-        static int bufferSize = 3;
-        static float[] speedBufferX = new float[bufferSize];
-        static int bufferIndex = 0;
+        static int speedBufferSizeX = 3;
+        static float[] speedBufferX = new float[speedBufferSizeX];
+        static int speedBufferIndexX = 0;
 
         // Y moving average array
-        static int bufferSize3 = 4;
-        static float[] speedBufferY = new float[bufferSize3];
-        static int bufferIndex3 = 0;
+        static int speedBufferSizeY = 4;
+        static float[] speedBufferY = new float[speedBufferSizeY];
+        static int speedBufferIndexY = 0;
 
         // Z moving average array
-        static int bufferSize5 = 3;
-        static float[] speedBufferZ = new float[bufferSize5];
-        static int bufferIndex5 = 0;
+        static int speedBufferSizeZ = 3;
+        static float[] speedBufferZ = new float[speedBufferSizeZ];
+        static int speedBufferIndexZ = 0;
 
         // Buffer for smooth GForce
 
         // X moving average array
-        static int bufferSize1 = 3;
-        static float[] GForceBufferX = new float[bufferSize1];
-        static int bufferIndex1 = 0;
+        static int GForceBufferSizeX = 3;
+        static float[] GForceBufferX = new float[GForceBufferSizeX];
+        static int GForceBufferIndexX = 0;
 
         // Y moving average array
-        static int bufferSize2 = 4;
-        static float[] GForceBufferY = new float[bufferSize2];
-        static int bufferIndex2 = 0;
+        static int GForceBufferSizeY = 4;
+        static float[] GForceBufferY = new float[GForceBufferSizeY];
+        static int GForceBufferIndexY = 0;
 
         // Z moving average array
-        static int bufferSize4 = 1;
-        static float[] GForceBufferZ = new float[bufferSize4];
-        static int bufferIndex4 = 0;
+        static int GForceBufferSizeZ = 1;
+        static float[] GForceBufferZ = new float[GForceBufferSizeZ];
+        static int GForceBufferIndexZ = 0;
 
         //Rotation array
-        static int bufferSize6 = 50;
-        static Vector3[] rotationBuffer = new Vector3[bufferSize6];
-        static int bufferIndex6 = 0;
+        static int rotationBufferSize = 50;
+        static Vector3[] rotationBuffer = new Vector3[rotationBufferSize];
+        static int rotationBufferIndex = 0;
 
         //FOV
         static float minFOV = 60;
@@ -631,85 +631,85 @@ namespace ViewPointV
             {
                 deltaSpeedX = 0f;
             }
-            speedBufferX[bufferIndex] = deltaSpeedX;
-            bufferIndex = (bufferIndex + 1) % bufferSize;
+            speedBufferX[speedBufferIndexX] = deltaSpeedX;
+            speedBufferIndexX = (speedBufferIndexX + 1) % speedBufferSizeX;
 
             float averageSpeedX = 0f;
-            for (int i = 0; i < bufferSize; i++)
+            for (int i = 0; i < speedBufferSizeX; i++)
             {
                 averageSpeedX += speedBufferX[i];
             }
-            averageSpeedX /= bufferSize;
+            averageSpeedX /= speedBufferSizeX;
             return averageSpeedX;
 
         }
         private static float SmootheLateralAcceleration(float deltaSpeedY)
         {
-            speedBufferY[bufferIndex3] = deltaSpeedY;
-            bufferIndex3 = (bufferIndex3 + 1) % bufferSize3;
+            speedBufferY[speedBufferIndexY] = deltaSpeedY;
+            speedBufferIndexY = (speedBufferIndexY + 1) % speedBufferSizeY;
 
             float averageSpeedY = 0f;
-            for (int i = 0; i < bufferSize3; i++)
+            for (int i = 0; i < speedBufferSizeY; i++)
             {
                 averageSpeedY += speedBufferY[i];
             }
-            averageSpeedY /= bufferSize3;
+            averageSpeedY /= speedBufferSizeY;
             return averageSpeedY;
 
         }
         private static float SmootheVerticalAcceleration(float deltaSpeedZ)
         {
-            speedBufferZ[bufferIndex5] = deltaSpeedZ;
-            bufferIndex5 = (bufferIndex5 + 1) % bufferSize5;
+            speedBufferZ[speedBufferIndexZ] = deltaSpeedZ;
+            speedBufferIndexZ = (speedBufferIndexZ + 1) % speedBufferSizeZ;
 
             float averageSpeedZ = 0f;
-            for (int i = 0; i < bufferSize5; i++)
+            for (int i = 0; i < speedBufferSizeZ; i++)
             {
                 averageSpeedZ += speedBufferZ[i];
             }
-            averageSpeedZ /= bufferSize5;
+            averageSpeedZ /= speedBufferSizeZ;
             return averageSpeedZ;
 
         }
         private static float SmootheGForceX(float currentGForce)
         {
-            GForceBufferX[bufferIndex1] = currentGForce;
-            bufferIndex1 = (bufferIndex1 + 1) % bufferSize1;
+            GForceBufferX[GForceBufferIndexX] = currentGForce;
+            GForceBufferIndexX = (GForceBufferIndexX + 1) % GForceBufferSizeX;
 
             float averageGForce = 0f;
-            for (int i = 0; i < bufferSize1; i++)
+            for (int i = 0; i < GForceBufferSizeX; i++)
             {
                 averageGForce += GForceBufferX[i];
             }
-            averageGForce /= bufferSize1;
+            averageGForce /= GForceBufferSizeX;
             return averageGForce;
 
         }
         private static float SmootheGForceY(float currentGForce)
         {
-            GForceBufferY[bufferIndex2] = currentGForce;
-            bufferIndex2 = (bufferIndex2 + 1) % bufferSize2;
+            GForceBufferY[GForceBufferIndexY] = currentGForce;
+            GForceBufferIndexY = (GForceBufferIndexY + 1) % GForceBufferSizeY;
 
             float averageGForce = 0f;
-            for (int i = 0; i < bufferSize2; i++)
+            for (int i = 0; i < GForceBufferSizeY; i++)
             {
                 averageGForce += GForceBufferY[i];
             }
-            averageGForce /= bufferSize2;
+            averageGForce /= GForceBufferSizeY;
             return averageGForce;
 
         }
         private static float SmootheGForceZ(float currentGForce)
         {
-            GForceBufferZ[bufferIndex4] = currentGForce;
-            bufferIndex4 = (bufferIndex4 + 1) % bufferSize4;
+            GForceBufferZ[GForceBufferIndexZ] = currentGForce;
+            GForceBufferIndexZ = (GForceBufferIndexZ + 1) % GForceBufferSizeZ;
 
             float averageGForce = 0f;
-            for (int i = 0; i < bufferSize4; i++)
+            for (int i = 0; i < GForceBufferSizeZ; i++)
             {
                 averageGForce += GForceBufferZ[i];
             }
-            averageGForce /= bufferSize4;
+            averageGForce /= GForceBufferSizeZ;
             return averageGForce;
 
         }
@@ -796,15 +796,15 @@ namespace ViewPointV
         /// </summary>
         private static Vector3 SmootheRotation(Vector3 currentRotation)
         {
-            rotationBuffer[bufferIndex6] = currentRotation;
-            bufferIndex6 = (bufferIndex6 + 1) % bufferSize6;
+            rotationBuffer[rotationBufferIndex] = currentRotation;
+            rotationBufferIndex = (rotationBufferIndex + 1) % rotationBufferSize;
 
             Vector3 averageRotation = Vector3.Zero;
-            for (int i = 0; i < bufferSize6; i++)
+            for (int i = 0; i < rotationBufferSize; i++)
             {
                 averageRotation += rotationBuffer[i];
             }
-            averageRotation /= bufferSize6;
+            averageRotation /= rotationBufferSize;
             return averageRotation;
         }
     }
