@@ -56,15 +56,15 @@ namespace ViewPointV
 
         // Buffer for smooth speed
 
-        // X moving average array
-        static int speedBufferSizeX = 3;
-        static float[] speedBufferX = new float[speedBufferSizeX];
-        static int speedBufferIndexX = 0;
-
         // Y moving average array
-        static int speedBufferSizeY = 4;
+        static int speedBufferSizeY = 3;
         static float[] speedBufferY = new float[speedBufferSizeY];
         static int speedBufferIndexY = 0;
+
+        // X moving average array
+        static int speedBufferSizeX = 4;
+        static float[] speedBufferX = new float[speedBufferSizeX];
+        static int speedBufferIndexX = 0;
 
         // Z moving average array
         static int speedBufferSizeZ = 3;
@@ -625,26 +625,12 @@ namespace ViewPointV
         /// Values below 0.01 are snapped to zero, so resting noise does not feed the average.
         /// Returns the mean of the last three samples.
         /// </summary>
-        private static float SmootheLongitudinalAcceleration(float deltaSpeedX)
+        private static float SmootheLongitudinalAcceleration(float deltaSpeedY)
         {
-            if (Math.Abs(deltaSpeedX) < 0.01f)
+            if (Math.Abs(deltaSpeedY) < 0.01f)
             {
-                deltaSpeedX = 0f;
+                deltaSpeedY = 0f;
             }
-            speedBufferX[speedBufferIndexX] = deltaSpeedX;
-            speedBufferIndexX = (speedBufferIndexX + 1) % speedBufferSizeX;
-
-            float averageSpeedX = 0f;
-            for (int i = 0; i < speedBufferSizeX; i++)
-            {
-                averageSpeedX += speedBufferX[i];
-            }
-            averageSpeedX /= speedBufferSizeX;
-            return averageSpeedX;
-
-        }
-        private static float SmootheLateralAcceleration(float deltaSpeedY)
-        {
             speedBufferY[speedBufferIndexY] = deltaSpeedY;
             speedBufferIndexY = (speedBufferIndexY + 1) % speedBufferSizeY;
 
@@ -655,6 +641,20 @@ namespace ViewPointV
             }
             averageSpeedY /= speedBufferSizeY;
             return averageSpeedY;
+
+        }
+        private static float SmootheLateralAcceleration(float deltaSpeedX)
+        {
+            speedBufferX[speedBufferIndexX] = deltaSpeedX;
+            speedBufferIndexX = (speedBufferIndexX + 1) % speedBufferSizeX;
+
+            float averageSpeedX = 0f;
+            for (int i = 0; i < speedBufferSizeX; i++)
+            {
+                averageSpeedX += speedBufferX[i];
+            }
+            averageSpeedX /= speedBufferSizeX;
+            return averageSpeedX;
 
         }
         private static float SmootheVerticalAcceleration(float deltaSpeedZ)
