@@ -25,40 +25,40 @@ namespace ViewPointV
         public static extern void RemoveBoneDraw(int handle);
 
         public static ScriptSettings ViewPointSettings;
-        string path = @"scripts\ViewPointV\ViewPointV.ini";
+        string viewPointPath = @"scripts\ViewPointV\ViewPointV.ini";
 
         public static ScriptSettings VehicleChaseCamSettings;
-        string path1 = @"scripts\ViewPointV\VehicleChaseCam.ini";
+        string vehicleChaseCamPath = @"scripts\ViewPointV\VehicleChaseCam.ini";
 
         public static ScriptSettings HeadCameraSettings;
-        string path2 = @"scripts\ViewPointV\HeadCamera.ini";
+        string headCameraPath = @"scripts\ViewPointV\HeadCamera.ini";
 
         public static ScriptSettings VehicleFirstPersonCameraSettings;
-        string path3 = @"scripts\ViewPointV\VehicleFirstPersonCamera.ini";
+        string vehicleFirstPersonCameraPath = @"scripts\ViewPointV\VehicleFirstPersonCamera.ini";
 
         public static ScriptSettings OnFootFirstPersonCameraSettings;
-        string path4 = @"scripts\ViewPointV\OnFootFirstPersonCamera.ini";
+        string onFootFirstPersonCameraPath = @"scripts\ViewPointV\OnFootFirstPersonCamera.ini";
 
         public static ScriptSettings ControlsSettings;
-        string path5 = @"scripts\ViewPointV\Controls.ini";
+        string controlsPath = @"scripts\ViewPointV\Controls.ini";
 
         public static ScriptSettings ShoulderCameraSettings;
-        string path6 = @"scripts\ViewPointV\ShoulderCamera.ini";
+        string shoulderCameraPath = @"scripts\ViewPointV\ShoulderCamera.ini";
 
         public static ScriptSettings DashCamSettings;
-        string path8 = @"scripts\ViewPointV\DashCam.ini";
+        string dashCamPath = @"scripts\ViewPointV\DashCam.ini";
 
         public static ScriptSettings ChestCameraSettings;
-        string path9 = @"scripts\ViewPointV\ChestCamera.ini";
+        string chestCameraPath = @"scripts\ViewPointV\ChestCamera.ini";
 
         public static ScriptSettings OverlaySettings;
-        string path10 = @"scripts\ViewPointV\OverlaySettings.ini";
+        string overlayPath = @"scripts\ViewPointV\OverlaySettings.ini";
 
         public static ScriptSettings ThirdPersonCameraSettings;
-        string path11 = @"scripts\ViewPointV\ThirdPersonCameraSettings.ini";
+        string thirdPersonCameraPath = @"scripts\ViewPointV\ThirdPersonCameraSettings.ini";
 
         public static ScriptSettings CinematicChaseCamSettings;
-        string path12 = @"scripts\ViewPointV\CinematicChaseCamSettings.ini";
+        string cinematicChaseCamPath = @"scripts\ViewPointV\CinematicChaseCamSettings.ini";
 
         public static bool doneLoad = false;
 
@@ -219,18 +219,18 @@ namespace ViewPointV
         {
             // Each ini is loaded from its fixed path under scripts\ViewPointV. Other classes read
             // these static fields.
-            ViewPointSettings = ScriptSettings.Load(path);
-            VehicleChaseCamSettings = ScriptSettings.Load(path1);
-            HeadCameraSettings = ScriptSettings.Load(path2);
-            VehicleFirstPersonCameraSettings = ScriptSettings.Load(path3);
-            OnFootFirstPersonCameraSettings = ScriptSettings.Load(path4);
-            ControlsSettings = ScriptSettings.Load(path5);
-            ShoulderCameraSettings = ScriptSettings.Load(path6);
-            DashCamSettings = ScriptSettings.Load(path8);
-            ChestCameraSettings = ScriptSettings.Load(path9);
-            OverlaySettings = ScriptSettings.Load(path10);
-            ThirdPersonCameraSettings = ScriptSettings.Load(path11);
-            CinematicChaseCamSettings = ScriptSettings.Load(path12);
+            ViewPointSettings = ScriptSettings.Load(viewPointPath);
+            VehicleChaseCamSettings = ScriptSettings.Load(vehicleChaseCamPath);
+            HeadCameraSettings = ScriptSettings.Load(headCameraPath);
+            VehicleFirstPersonCameraSettings = ScriptSettings.Load(vehicleFirstPersonCameraPath);
+            OnFootFirstPersonCameraSettings = ScriptSettings.Load(onFootFirstPersonCameraPath);
+            ControlsSettings = ScriptSettings.Load(controlsPath);
+            ShoulderCameraSettings = ScriptSettings.Load(shoulderCameraPath);
+            DashCamSettings = ScriptSettings.Load(dashCamPath);
+            ChestCameraSettings = ScriptSettings.Load(chestCameraPath);
+            OverlaySettings = ScriptSettings.Load(overlayPath);
+            ThirdPersonCameraSettings = ScriptSettings.Load(thirdPersonCameraPath);
+            CinematicChaseCamSettings = ScriptSettings.Load(cinematicChaseCamPath);
         }
         void onTick(object sender, EventArgs e)
         {
