@@ -13,24 +13,22 @@ namespace ViewPointV
         public static void Set(Vehicle veh)
         {
             var player = Game.Player.Character;
-            var attachTagEntity = veh;
             // Bone lookup by name; a vehicle without this bone gives an index the attach call must
             // cope with.
             var attachBoneIndex = Function.Call<int>(Hash.GET_ENTITY_BONE_INDEX_BY_NAME, veh, "door_dside_f");
-            var defaultEntitySetup = true;
-            var useRoll = true;
-            var pointAtTag_EntityId = 0.0f;
-            var pointAtTag_VehicleId = 0.0f;
-            var pointAtTag_TorsoVehicleId = 0.0f;
-            // The three values after the zeros are the attach offset from the bone, not a point-at
-            // target.
-            var pointAtPos_X = -0.1f;
-            var pointAtPos_Y = -0.3f;
-            var pointAtPos_Z = 0.2f;
+            var relativeRotation = true;
+            var fixedDirection = true;
+            var rotX = 0.0f;
+            var rotY = 0.0f;
+            var rotZ = 0.0f;
+            // The attach offset from the bone.
+            var offX = -0.1f;
+            var offY = -0.3f;
+            var offZ = 0.2f;
             CameraManager.cam = World.CreateCamera(player.Position, player.Rotation, 70);
-            Function.Call(Hash.ATTACH_CAM_TO_VEHICLE_BONE, CameraManager.cam, attachTagEntity, attachBoneIndex,
-                defaultEntitySetup, pointAtTag_EntityId, pointAtTag_VehicleId, pointAtTag_TorsoVehicleId,
-                pointAtPos_X, pointAtPos_Y, pointAtPos_Z, useRoll);
+            Function.Call(Hash.ATTACH_CAM_TO_VEHICLE_BONE, CameraManager.cam, veh, attachBoneIndex,
+                relativeRotation, rotX, rotY, rotZ,
+                offX, offY, offZ, fixedDirection);
             // Stops this camera from changing where the player aims while it is active.
             Function.Call(Hash.SET_CAM_AFFECTS_AIMING, CameraManager.cam, false);
             CameraManager.cam.NearClip = 0.01f;
