@@ -599,7 +599,7 @@ namespace ViewPointV
                 lerpedGPCameraPitch = HelperFunctions.Lerp(lerpedGPCameraPitch, targetPitch, rotationSpeed * 3);
                 lerpedGPCameraHeading = HelperFunctions.LerpAngle(lerpedGPCameraHeading, targetHeading, rotationSpeed * 3);
 
-                Function.Call(Hash.ATTACH_CAM_TO_PED_BONE, cam, playerPed, 39317, offX, offY, offZ, true);
+                Function.Call(Hash.ATTACH_CAM_TO_PED_BONE, cam, playerPed, (int)Bone.SKEL_Neck_1, offX, offY, offZ, true);
 
                 Vector3 rotation = new Vector3(lerpedGPCameraPitch, GameplayCamera.Rotation.Y, lerpedGPCameraHeading);
 
@@ -616,7 +616,7 @@ namespace ViewPointV
                     rotZ = HelperFunctions.Clamp(rotZ, -80f, -10f);
                 }
                
-                Function.Call(Hash.HARD_ATTACH_CAM_TO_PED_BONE, cam, playerPed, 39317, rotX, rotY, rotZ, offX, offY, offZ, true);
+                Function.Call(Hash.HARD_ATTACH_CAM_TO_PED_BONE, cam, playerPed, (int)Bone.SKEL_Neck_1, rotX, rotY, rotZ, offX, offY, offZ, true);
             }
 
 

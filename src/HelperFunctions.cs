@@ -72,7 +72,7 @@ namespace ViewPointV
         public static void HideHeadAndProps()
         {
             Ped player = Game.Player.Character;
-            CameraManager.AddBoneDraw(player.Handle, 39317, 31086);
+            CameraManager.AddBoneDraw(player.Handle, (int)Bone.SKEL_Neck_1, 31086);
             int hat = Function.Call<int>(Hash.GET_PED_PROP_INDEX, player, 0);
             int glasses = Function.Call<int>(Hash.GET_PED_PROP_INDEX, player, 1);
             // A prop already taken off reads -1, so a second call keeps what the first one kept.

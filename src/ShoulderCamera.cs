@@ -43,7 +43,7 @@ namespace ViewPointV
             if (stabilization)
             {
                 //Attach the camera to player's neck
-                Function.Call(Hash.ATTACH_CAM_TO_PED_BONE, cam, player, 39317, boneOffX, boneOffY, boneOffZ, true);
+                Function.Call(Hash.ATTACH_CAM_TO_PED_BONE, cam, player, (int)Bone.SKEL_Neck_1, boneOffX, boneOffY, boneOffZ, true);
 
                 float currentPitch = GameplayCamera.Rotation.X;
                 // Adding 360 before the modulo keeps a negative heading in the 0 to 360 range, so
